@@ -8,6 +8,13 @@ namespace IXVEVO.SR.Utility
 	/// </summary>
 	public class DebugLog
 	{
+		/// <summary>
+		/// Type codes passed as szTypes by the manifest routines.
+		/// </summary>
+		public class Categories
+		{
+			public const string Configuration = "s";
+		}
 
 		/// <summary>
 		///     <para>

@@ -76,6 +76,7 @@ namespace IXVEVO.SR.Utility
             CONNECT_INTERACTIVE = 0x00000008,
             CONNECT_PROMPT = 0x00000010,
             CONNECT_NEED_DRIVE = 0x00000020,
+            CONNECT_REFCOUNT = 0x00000040,
         }
 
         [DllImport("mpr.dll", EntryPoint="WNetAddConnection2A", SetLastError=true)]

@@ -55,6 +55,7 @@ namespace IXVEVO.SR.Utility
         public static string _str_Failed_to_connect_to_share { get { return I18N.String("Failed to connect to remote share"); } }
         public static string _str_Retry { get { return I18N.String("Retry"); } }
         public static string _str_Copying { get { return I18N.String("Copying"); } }
+        public static string _str_Copying_Files { get { return I18N.String("Copying files..."); } }
         public static string _str_not_Admin { get { return I18N.String("You must have Administrative privileges to apply IXVEVO Storage Server Service Release."); } }
         public static string _str_HP_NAS_Server { get { return I18N.String("IXVEVO Storage Server"); } }
         public static string _str_Windows_2003_Storage_Server { get { return I18N.String("Windows Storage Server 2003:"); } }

@@ -668,7 +668,7 @@ namespace IXVEVO.SR.UI
 						frmStartUp._strSrPath+=@"\";
 				
 					_objFrmMsg.messageDisp(IXVEVO.SR.Utility.localizedStrings._str_Copying_Files);
-					frmCopying copyInst = new frmCopying(copyArray, new frmCopying.copyPassed(PreUpdateReqs), new frmCopying.copyFailed(copyFailed));
+					frmCopying copyInst = new frmCopying(copyArray, delegate { _objFrmMsg.BeginInvoke(new MethodInvoker(PreUpdateReqs)); }, delegate { _objFrmMsg.BeginInvoke(new MethodInvoker(copyFailed)); });
 					frmCopying._copyThread = new Thread(copyInst.startCopy);
 					frmCopying._copyThread.Start();
 					_objFrmStartUp.Visible = false;
@@ -889,6 +889,8 @@ namespace IXVEVO.SR.UI
 
 				_objFrmTasks.Visible = false;
 				_objFrmTasks.ShowDialog();
+				// the tasks window closes only when the program ends
+				Application.Exit();
 			}
 			else
 			{

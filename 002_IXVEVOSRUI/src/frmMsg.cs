@@ -10,6 +10,7 @@ namespace IXVEVO.SR.UI
 	using System.Drawing;
 	using System.ComponentModel;
 	using System.Windows.Forms;
+	using IXVEVO.SR.Utility;
 
 	/// <summary>
 	/// Summary description for frmMsg.

@@ -440,13 +440,13 @@ namespace IXVEVO.SR.UI
         }
         /// <summary>
         /// Runs on the "Check For Updates" thread, so InvokeRequired is true there and
-        /// UpdateApplication.RunUpdateThread is called on that worker thread, not through Invoke.
+        /// UpdateApplication.RunUpdateThread is handed to the UI thread through Invoke.
         /// </summary>
         private void MustRunOnUIThread()
         {
             if (InvokeRequired)
             {
-                UpdateApplication.RunUpdateThread();
+                Invoke(new MethodInvoker(UpdateApplication.RunUpdateThread));
             }
         }
     }

@@ -7,7 +7,6 @@ using IXVEVO.SR.ManifestOperations;
 using System.Runtime.InteropServices;
 using IXVEVO.SR.Utility;
 using System.Diagnostics;
-using UpdApp;
 using System.IO;
 
 namespace IXVEVO.SR.UI
@@ -856,6 +855,8 @@ namespace IXVEVO.SR.UI
 				if(_prInstaller==null)
 				{
 					_prInstaller  = new Process();
+					// Exited is raised on this window's thread, where Application.Exit belongs.
+					_prInstaller.SynchronizingObject = this;
 					_prInstaller.StartInfo.WorkingDirectory = string.Format("{0}\\{1}",_strDvdRoot,@"IXVEVO\ServiceRelease");
 					// The rebranded check only picks the platform switch passed to setup.exe.
 					// _SRLog adds /Log. Remote runs pass the local temp directory with /Remote;

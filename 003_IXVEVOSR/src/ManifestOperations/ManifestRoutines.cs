@@ -165,7 +165,7 @@ namespace IXVEVO.SR.ManifestOperations
 							if (xmlParser.FindTag("components") != "components")	//get into the components tag
 							{
 								xmlParser.GetOutOfTag();
-								if (xmlParser.GetTagName() == "Not found")
+								if (xmlParser.MoveToNextTag() == "Not found")
 									break;
 								strCurNodeString = xmlParser.GetAttribValue("name");
 								continue;
@@ -173,7 +173,7 @@ namespace IXVEVO.SR.ManifestOperations
 							if (xmlParser.HasChilds() == 0)
 							{
 								xmlParser.GetOutOfTag();
-								if (xmlParser.GetTagName() == "Not found")
+								if (xmlParser.MoveToNextTag() == "Not found")
 									break;
 								strCurNodeString = xmlParser.GetAttribValue("name");
 								continue;
@@ -276,6 +276,8 @@ namespace IXVEVO.SR.ManifestOperations
 														if (!blnSupported)
 														{
 															xmlParser.RestoreSavedPos(iCompInstallPos);
+															if (xmlParser.MoveToNextTag() == "Not found")
+																break;
 															continue;
 														}
 														xmlParser.GetOutOfTag();
@@ -461,7 +463,8 @@ namespace IXVEVO.SR.ManifestOperations
 				xmlParser.GetIntoTag();
 				while (xmlParser.GetAttribValue("name") != "Update Application")
                 {
-					xmlParser.MoveToNextTag();
+					if (xmlParser.MoveToNextTag() == "Not found")
+						break;
                 }
 				if (xmlParser.GetAttribValue("name") != "Update Application")
                 {
@@ -1179,7 +1182,7 @@ namespace IXVEVO.SR.ManifestOperations
 													runCommand.WorkingDirectory = strCompLocation;
 													String strHidden = xmlParser.GetAttribValue("hidden");
 
-													if (strHidden == "Not Found" || strHidden == "no")
+													if (strHidden == "Not found" || strHidden == "no")
 													{
 														proc.StartInfo = runCommand;
 													}

@@ -101,11 +101,11 @@ namespace IXVEVO.SR.serverInfo{
 			{
                 if (ROMCheckAPIs._isRebrandedPlatform)
 				{
-					_strNasRegKey = @"HKEY_LOCAL_MACHINE\SOFTWARE\Hewlett-Packard\ProLiant Storage Server\Versions";
+					_strNasRegKey = Library._strRebrandedPlatformRegSubKey;
 				}
 				else
 				{
-					_strNasRegKey = @"HKEY_LOCAL_MACHINE\SOFTWARE\Hewlett-Packard\StorageWorks NAS\Versions";
+					_strNasRegKey = Library._strNonRebrandedPlatformRegSubKey;
 				}
 				// The array is rebuilt on every call, so rows from an earlier call never survive.
 				_objData = new _dataEntry[_intDataElems];
@@ -344,11 +344,11 @@ namespace IXVEVO.SR.serverInfo{
 				
                 if (ROMCheckAPIs._isRebrandedPlatform)
 				{
-					_strNasRegKey = @"HKEY_LOCAL_MACHINE\SOFTWARE\Hewlett-Packard\ProLiant Storage Server\Versions";
+					_strNasRegKey = Library._strRebrandedPlatformRegSubKey;
 				}
 				else
 				{
-					_strNasRegKey = @"HKEY_LOCAL_MACHINE\SOFTWARE\Hewlett-Packard\StorageWorks NAS\Versions";
+					_strNasRegKey = Library._strNonRebrandedPlatformRegSubKey;
 				}
 				_objData = new _dataEntry[_intDataElems];
 			
@@ -592,11 +592,11 @@ namespace IXVEVO.SR.serverInfo{
 		{
             if (ROMCheckAPIs._isRebrandedPlatform)
 			{
-				_strNasRegKey = @"HKEY_LOCAL_MACHINE\SOFTWARE\Hewlett-Packard\ProLiant Storage Server\Versions";
+				_strNasRegKey = Library._strRebrandedPlatformRegSubKey;
 			}
 			else
 			{
-				_strNasRegKey = @"HKEY_LOCAL_MACHINE\SOFTWARE\Hewlett-Packard\StorageWorks NAS\Versions";
+				_strNasRegKey = Library._strNonRebrandedPlatformRegSubKey;
 			}
 			string strTPS = Library.regRead( "NAS", _strNasRegKey );
 			string[] strTmp = strTPS.Split(' ');
