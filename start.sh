@@ -15,4 +15,4 @@ export PATH="$top/stubs/bin:$PATH"
 rm -rf "$MONO_REGISTRY_PATH"
 mono "$top/bin/RegistrySeed.exe" ${IXVEVO_SEED:-R1}
 cd "$run"
-exec mono "$top/bin/IXVEVOSRUI.exe" /srpath "$(printf '\\%s\\stubs\\sr' "$top" | tr / '\\')" "$@"
+LD_PRELOAD="$top/bin/libwinpath.so" exec mono "$top/bin/IXVEVOSRUI.exe" /srpath "$(printf '\\%s\\stubs\\sr' "$top" | tr / '\\')" "$@"

@@ -889,8 +889,9 @@ namespace IXVEVO.SR.UI
 
 				_objFrmTasks.Visible = false;
 				_objFrmTasks.ShowDialog();
-				// the tasks window closes only when the program ends
-				Application.Exit();
+				// Application.Exit from the tasks window ends this loop as well
+				if(_objFrmTasks.IsDisposed)
+					Application.Exit();
 			}
 			else
 			{
