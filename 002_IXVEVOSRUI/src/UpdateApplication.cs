@@ -888,6 +888,8 @@ namespace IXVEVO.SR.UI
 				
 
 				_objFrmTasks.Visible = false;
+				// Mono's ShowDialog disables every open form, the shown-before tasks window too
+				_objFrmTasks.BeginInvoke(new MethodInvoker(delegate { _objFrmTasks.Enabled = true; }));
 				_objFrmTasks.ShowDialog();
 				// Application.Exit from the tasks window ends this loop as well
 				if(_objFrmTasks.IsDisposed)

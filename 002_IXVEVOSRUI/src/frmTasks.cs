@@ -855,8 +855,9 @@ namespace IXVEVO.SR.UI
 				if(_prInstaller==null)
 				{
 					_prInstaller  = new Process();
-					// Exited is raised on this window's thread, where Application.Exit belongs.
-					_prInstaller.SynchronizingObject = this;
+					// Exited is raised on the thread of the message window, which lasts as long as
+					// the program: Application.Exit belongs there.
+					_prInstaller.SynchronizingObject = UpdateApplication._objFrmMsg;
 					_prInstaller.StartInfo.WorkingDirectory = string.Format("{0}\\{1}",_strDvdRoot,@"IXVEVO\ServiceRelease");
 					// The rebranded check only picks the platform switch passed to setup.exe.
 					// _SRLog adds /Log. Remote runs pass the local temp directory with /Remote;

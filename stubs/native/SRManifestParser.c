@@ -60,7 +60,7 @@ int LoadManifest(const char *strManifest)
 	if (strManifest == NULL)
 		return 0;
 	path = mapPath(strManifest);
-	doc = xmlReadFile(path, NULL, XML_PARSE_NOBLANKS | XML_PARSE_NONET);
+	doc = xmlReadFile(path, NULL, XML_PARSE_NOBLANKS | XML_PARSE_NONET | XML_PARSE_NOERROR | XML_PARSE_NOWARNING);
 	free(path);
 	return ResetPos();
 }

@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -36,8 +38,8 @@ namespace IXVEVOSR.Tests
             RegistrySeed.Seed("R1", true);
         }
 
-        /// <summary>Called by each test class first, before anything reads the registry.</summary>
-        public static void Ensure() { }
+        /// <summary>Called by each test class first, before anything reads the registry or makes a window.</summary>
+        public static void Ensure() { Program.Ensure(); }
 
         public static string NasRom { get { return Path.Combine(Root, "stubs", "rom", "nas.rom"); } }
 
@@ -109,36 +111,66 @@ namespace IXVEVOSR.Tests
     }
 
     /// <summary>
-    /// Runs IXVEVOSRUI's Main in this process on a thread of its own, as the start does, and lets a
-    /// test find and press the program's windows and buttons on that thread.
+    /// Runs IXVEVOSRUI's Main in this process, as the start does, and lets a test find and press the
+    /// program's windows and buttons. Every run goes on one thread that outlives the runs: Mono's
+    /// windowing keeps per-process parts on the thread that first used them.
     /// </summary>
     public sealed class Program : IDisposable
     {
-        private readonly Thread _thread;
+        private static readonly BlockingCollection<Action> _runs = new BlockingCollection<Action>();
+        private readonly ManualResetEvent _ended = new ManualResetEvent(false);
         public Exception Failure;
+
+        static Program()
+        {
+            Thread thread = new Thread(() => { foreach (Action run in _runs.GetConsumingEnumerable()) run(); });
+            thread.SetApartmentState(ApartmentState.STA);
+            thread.IsBackground = true;
+            thread.Start();
+        }
+
+        /// <summary>
+        /// The first window made in the process ties Mono's hidden parent window, where the quit
+        /// message goes, to its thread: let that be the runs' thread.
+        /// </summary>
+        public static void Ensure()
+        {
+            lock (_runs)
+            {
+                if (_first) return;
+                ManualResetEvent ready = new ManualResetEvent(false);
+                _runs.Add(() => { using (Form first = new Form()) { IntPtr handle = first.Handle; } ready.Set(); });
+                ready.WaitOne();
+                _first = true;
+            }
+        }
+
+        private static bool _first;
 
         public Program(params string[] args)
         {
             MethodInfo main = typeof(IXVEVO.SR.UI.UpdateApplication).GetMethod("Main", BindingFlags.NonPublic | BindingFlags.Static);
-            _thread = new Thread(() =>
+            _runs.Add(() =>
             {
                 try { main.Invoke(null, new object[] { args }); }
                 catch (Exception ex) { Failure = ex; }
+                // The windows this run leaves behind go with it, as they go with the process.
+                foreach (Form form in Application.OpenForms.Cast<Form>().ToArray())
+                    form.Dispose();
+                _ended.Set();
             });
-            _thread.SetApartmentState(ApartmentState.STA);
-            _thread.Start();
         }
 
         public bool Ended(int intSeconds = 30)
         {
-            return _thread.Join(intSeconds * 1000);
+            return _ended.WaitOne(intSeconds * 1000);
         }
 
-        public T Window<T>(Func<T, bool> condition = null) where T : Form
+        public T Window<T>(Func<T, bool> condition = null, string strWhat = null) where T : Form
         {
             T found = null;
             Assert.True(Host.WaitFor(() => (found = Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible && (condition == null || OnUI(f, () => condition(f))))) != null),
-                typeof(T).Name + " did not open");
+                (strWhat ?? typeof(T).Name) + " did not open");
             return found;
         }
 
@@ -159,7 +191,7 @@ namespace IXVEVOSR.Tests
                 Find<Button>(form).First(b => b.Text == strText).PerformClick()));
         }
 
-        public static System.Collections.Generic.IEnumerable<T> Find<T>(Control parent) where T : Control
+        public static IEnumerable<T> Find<T>(Control parent) where T : Control
         {
             foreach (Control child in parent.Controls)
             {
@@ -170,11 +202,12 @@ namespace IXVEVOSR.Tests
 
         public void Dispose()
         {
-            if (_thread.IsAlive)
+            if (!_ended.WaitOne(0))
             {
-                foreach (Form form in Application.OpenForms.Cast<Form>().ToArray())
-                    form.BeginInvoke(new MethodInvoker(Application.Exit));
-                _thread.Join(10000);
+                Form shown = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.IsHandleCreated && f.Visible);
+                if (shown != null)
+                    shown.BeginInvoke(new MethodInvoker(Application.Exit));
+                Ended(10);
             }
         }
     }
