@@ -15,4 +15,7 @@ export PATH="$top/stubs/bin:$PATH"
 rm -rf "$MONO_REGISTRY_PATH"
 mono "$top/bin/RegistrySeed.exe" ${IXVEVO_SEED:-R1}
 cd "$run"
-LD_PRELOAD="$top/bin/libwinpath.so" exec mono "$top/bin/IXVEVOSRUI.exe" /srpath "$(printf '\\%s\\stubs\\sr' "$top" | tr / '\\')" "$@"
+# A copy of the Mono runtime under the program's name, so that the process carries that name as on
+# Windows and the second-instance check can find the first one.
+[ -x IXVEVOSRUI ] || cp "$(readlink -f "$(command -v mono)")" IXVEVOSRUI
+LD_PRELOAD="$top/bin/libwinpath.so" exec ./IXVEVOSRUI "$top/bin/IXVEVOSRUI.exe" /srpath "$(printf '\\%s\\stubs\\sr' "$top" | tr / '\\')" "$@"
