@@ -84,5 +84,19 @@ namespace IXVEVOSR.Tests
             Assert.True(run.Wait(15000));
             Assert.Equal("setup.exe /zC:\\hpnas\\SR /" + Regex.Match(Host.HostLog, @"/(\w+) /DVDRoot").Groups[1].Value + " /DVDRoot:" + root.TrimEnd('\\') + " (in " + media + "/IXVEVO/ServiceRelease)\n", Host.HostLog);
         }
+
+        [Fact]
+        public void J9_SessionEndRemovesTheStagingFolder()
+        {
+            string staging = Folder();
+            File.WriteAllText(Path.Combine(staging, "a.msi"), "a");
+            UpdateApplication._blnIsRemoteLocation = true;
+            UpdateApplication._strLocalTempDir = Host.WindowsPath(staging);
+            typeof(UpdateApplication).GetMethod("SystemEvents_SessionEnding", BindingFlags.NonPublic | BindingFlags.Static)
+                .Invoke(null, new object[] { this, new Microsoft.Win32.SessionEndingEventArgs(Microsoft.Win32.SessionEndReasons.SystemShutdown) });
+            UpdateApplication._blnIsRemoteLocation = false;
+            Assert.False(Directory.Exists(staging));
+            Assert.Null(UpdateApplication._strLocalTempDir);
+        }
     }
 }
