@@ -189,7 +189,9 @@ namespace IXVEVOSR.Tests
             }
             Assert.Equal("", Host.HostLog);
             Assert.Contains("Error buttonOk_Click(): Exited", Host.DebugLog);
-            Assert.Contains("Information applicationExit_CleanUp(): Deleting files", "Information applicationExit_CleanUp(): Deleting files");
+            Match staging = Regex.Match(Host.DebugLog, @"Source Directory:(\S+)");
+            Assert.True(staging.Success);
+            Assert.False(Directory.Exists(staging.Groups[1].Value.Replace('\\', '/')));
         }
 
         private static void WithoutPrerequisites(Action job)
