@@ -92,6 +92,12 @@ namespace IXVEVOSR.Tests
             return copy;
         }
 
+        /// <summary>A manifest edit after which every check of the media finds its component installed.</summary>
+        public static string AllInstalled(string strManifest)
+        {
+            return strManifest.Replace("value=\"3.6\"", "value=\"3.5\"").Replace("99.0.0.0", "1.0.0.0").Replace("check_missing.sh", "..\\BackupAgent\\check_installed.sh");
+        }
+
         public static string WindowsPath(string strPath)
         {
             return strPath.Replace('/', '\\');

@@ -148,7 +148,7 @@ namespace IXVEVOSR.Tests
         [Fact]
         public void CheckForUpdate_NothingToInstallAnswersFalse()
         {
-            string root = Load(Host.MediaCopy(m => m.Replace("value=\"3.6\"", "value=\"3.5\"").Replace("99.0.0.0", "1.0.0.0").Replace("check_missing.sh", "..\\BackupAgent\\check_installed.sh")));
+            string root = Load(Host.MediaCopy(Host.AllInstalled));
             Assert.False(ManifestRoutines.checkForUpdate(Platform, root, new SmoothProgressBar1(), 70, null));
         }
 

@@ -176,7 +176,7 @@ namespace IXVEVOSR.Tests
         [Fact]
         public void J8_NoNewUpdatesStopsTheTasksAndOkEndsTheProgram()
         {
-            string media = Host.MediaCopy(m => m.Replace("value=\"3.6\"", "value=\"3.5\"").Replace("99.0.0.0", "1.0.0.0").Replace("check_missing.sh", "..\\BackupAgent\\check_installed.sh"));
+            string media = Host.MediaCopy(Host.AllInstalled);
             using (Program program = new Program("/srpath", Share(media)))
             {
                 Program.Press(program.Window<frmStartUp>(), "Next");
@@ -212,8 +212,8 @@ namespace IXVEVOSR.Tests
                 using (Program program = new Program("/srpath", Host.ShareMedia))
                 {
                     Program.Press(program.Window<frmStartUp>(), "Next");
-                    Program.Press(Message(program, "A newer version of IXVEVO Storage Server Service Release Update application is available."), "Cancel");
-                    Form servicePack = Message(program, "You must install Microsoft");
+                    Program.Press(Message(program, localizedStrings._str_SelfUpdate), "Cancel");
+                    Form servicePack = Message(program, localizedStrings._str_SP1_Install);
                     Assert.Matches(@"^romcheck\.exe /s \(in /[0-9a-f-]{36}/IXVEVO/Components/RomCheck\)\n$", Host.HostLog);
                     Program.Press(servicePack, "Quit");
                     Assert.True(program.Ended());
@@ -229,7 +229,7 @@ namespace IXVEVOSR.Tests
                 using (Program program = new Program("/srpath", Host.ShareMedia))
                 {
                     Program.Press(program.Window<frmStartUp>(), "Next");
-                    Program.Press(Message(program, "A newer version of IXVEVO Storage Server Service Release Update application is available."), "Continue");
+                    Program.Press(Message(program, localizedStrings._str_SelfUpdate), "Continue");
                     Assert.True(program.Ended());
                 }
                 Assert.Matches(@"^selfupdate\.exe /q \(in /[0-9a-f-]{36}/IXVEVO/Components/SelfUpdate\)\n", Host.HostLog);
@@ -245,8 +245,8 @@ namespace IXVEVOSR.Tests
                 {
                     frmStartUp start = program.Window<frmStartUp>();
                     Program.Press(start, "Next");
-                    Program.Press(Message(program, "A newer version of IXVEVO Storage Server Service Release Update application is available."), "Cancel");
-                    Program.Press(Message(program, "You must install Microsoft"), "Continue");
+                    Program.Press(Message(program, localizedStrings._str_SelfUpdate), "Cancel");
+                    Program.Press(Message(program, localizedStrings._str_SP1_Install), "Continue");
                     Assert.True(Host.WaitFor(() => Host.HostLog.Contains("spsetup.exe")));
                     Assert.True(Host.WaitFor(() => start.Enabled && start.Visible));
                     Assert.Matches(@"spsetup\.exe /z\\[0-9a-f-]{36} \(in /[0-9a-f-]{36}/IXVEVO/Components/ServicePack\)\n$", Host.HostLog);
