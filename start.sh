@@ -11,7 +11,7 @@ mkdir -p "$run"
 export MONO_IOMAP=all MONO_REGISTRY_PATH="$run/registry"
 export IXVEVO_DEBUGLOG="${IXVEVO_DEBUGLOG:-$run/debug.log}" IXVEVO_HOST_LOG="${IXVEVO_HOST_LOG:-$run/host.log}"
 export IXVEVO_ROM="${IXVEVO_ROM:-$top/stubs/rom/nas.rom}"
-export PATH="$top/stubs/bin:$PATH"
+export PATH="$top/stubs/bin:$PATH" FONTCONFIG_FILE="$top/stubs/fontconfig/fonts.conf"
 rm -rf "$MONO_REGISTRY_PATH"
 mono "$top/bin/RegistrySeed.exe" ${IXVEVO_SEED:-R1}
 cd "$run"
