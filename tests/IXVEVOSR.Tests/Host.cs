@@ -28,7 +28,7 @@ namespace IXVEVOSR.Tests
             Work = Path.Combine(Path.GetTempPath(), "ixvevo-tests-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(Work);
             Media = Path.Combine(Root, "stubs", "sr");
-            ShareMedia = "\\" + Media.Replace('/', '\\');
+            ShareMedia = Share(Media);
             Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", Path.Combine(Work, "registry"));
             Environment.SetEnvironmentVariable("IXVEVO_DEBUGLOG", Path.Combine(Work, "debug.log"));
             Environment.SetEnvironmentVariable("IXVEVO_HOST_LOG", Path.Combine(Work, "host.log"));
@@ -101,6 +101,12 @@ namespace IXVEVOSR.Tests
         public static string WindowsPath(string strPath)
         {
             return strPath.Replace('/', '\\');
+        }
+
+        /// <summary>A folder of this machine in the share form "\\tmp\x", as Mono maps it back.</summary>
+        public static string Share(string strPath)
+        {
+            return "\\" + WindowsPath(strPath);
         }
 
         public static bool WaitFor(Func<bool> condition, int intSeconds = 30)

@@ -19,7 +19,7 @@ namespace IXVEVOSR.Tests
 
         private static string Load(string strMedia)
         {
-            string root = strMedia.StartsWith("\\") ? strMedia : "\\" + Host.WindowsPath(strMedia);
+            string root = strMedia.StartsWith("\\") ? strMedia : Host.Share(strMedia);
             ManifestRoutines.strRemoteManifestLocation = root + @"\IXVEVO\Update\RemoteManifest.xml";
             return root + "\\";
         }

@@ -29,11 +29,6 @@ namespace IXVEVOSR.Tests
             UpdateApplication._SRLog = nasServer._SRLog = false;
         }
 
-        private static string Share(string strMedia)
-        {
-            return "\\" + Host.WindowsPath(strMedia);
-        }
-
         private static Form Message(Program program, string strText)
         {
             return program.Window<Form>(f => !(f is frmStartUp) && (MessageBoxText(f).StartsWith(strText) || Program.Find<Control>(f).Any(c => c.Text.StartsWith(strText))), strText);
@@ -128,7 +123,7 @@ namespace IXVEVOSR.Tests
             using (Program program = new Program())
             {
                 frmStartUp start = program.Window<frmStartUp>();
-                foreach (string location in new[] { "", "x", "abc", Share(Host.Work) })
+                foreach (string location in new[] { "", "x", "abc", Host.Share(Host.Work) })
                 {
                     start.Invoke(new MethodInvoker(() => start.textSRPath.Text = location));
                     Program.Press(start, "Next");
@@ -164,7 +159,7 @@ namespace IXVEVOSR.Tests
         {
             string media = Host.MediaCopy(m => m);
             File.WriteAllText(Path.Combine(media, "IXVEVO", "ServiceRelease", "setup.exe"), "#!/bin/sh\nsleep 15\nprintf '%s\\n' \"setup.exe $*\" >> \"$IXVEVO_HOST_LOG\"\n");
-            using (Program program = new Program("/srpath", Share(media)))
+            using (Program program = new Program("/srpath", Host.Share(media)))
             {
                 Program.Press(program.Window<frmStartUp>(), "Next");
                 Assert.False(program.Ended(12));
@@ -177,7 +172,7 @@ namespace IXVEVOSR.Tests
         public void J8_NoNewUpdatesStopsTheTasksAndOkEndsTheProgram()
         {
             string media = Host.MediaCopy(Host.AllInstalled);
-            using (Program program = new Program("/srpath", Share(media)))
+            using (Program program = new Program("/srpath", Host.Share(media)))
             {
                 Program.Press(program.Window<frmStartUp>(), "Next");
                 frmTasks tasks = program.Window<frmTasks>(f => f.Enabled && Program.Find<Button>(f).Single(b => b.Text == "Ok").Enabled);

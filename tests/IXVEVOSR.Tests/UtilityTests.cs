@@ -231,7 +231,7 @@ namespace IXVEVOSR.Tests
         [Fact]
         public void J12_ShareIsConnectedAndDisconnected()
         {
-            string share = "\\" + Host.WindowsPath(Host.Work);
+            string share = Host.Share(Host.Work);
             Assert.True(NetworkConnection.NetAddConnection(null, share, null, null, NetworkConnection.EdwFlags.CONNECT_REFCOUNT));
             Assert.False(NetworkConnection.NetAddConnection(null, share + @"\missing", null, null, NetworkConnection.EdwFlags.CONNECT_REFCOUNT));
             Assert.True(NetworkConnection.NetCancelConnection(share, true));
