@@ -95,6 +95,8 @@ namespace IXVEVO.SR.Utility
         internal static extern bool AdjustTokenPrivileges(IntPtr TokenHandle, bool DisableAllPrivileges, ref TOKEN_PRIVILEGES NewState, int BufferLength, IntPtr PreviousState, IntPtr ReturnLength);
         [DllImport("user32.dll", ExactSpelling = true, SetLastError = true)]
         internal static extern bool ExitWindowsEx(EUFlags uFlags, EdwReason dwReason);
+        [DllImport("kernel32.dll", ExactSpelling = true, SetLastError = true)]
+        internal static extern bool CloseHandle(IntPtr hObject);
 
         /// <summary>
         ///     <para>
@@ -120,12 +122,12 @@ namespace IXVEVO.SR.Utility
         {
             // The steps must run in this order: open the token, look up the shutdown privilege
             // LUID, enable it, then call ExitWindowsEx. A failure in any of the first three steps
-            // is logged and reported as false.
+            // is logged and reported as false. The token is closed however the call ends.
+            IntPtr hToken = IntPtr.Zero;
             try
             {
                 TOKEN_PRIVILEGES tp;
                 IntPtr hProc = GetCurrentProcess();
-                IntPtr hToken = IntPtr.Zero;
 
                 // Open the token associated with calling process with both of the following access rights.               
                 if (!OpenProcessToken(hProc, (TOKEN_ADJUST_PRIVILEGES | TOKEN_QUERY), ref hToken))
@@ -161,6 +163,11 @@ namespace IXVEVO.SR.Utility
             {
                 DebugLog.addErrorEvent("DoExitWin()", "s", String.Format("{0}- {1}", ex.GetType().Name, ex.Message));
                 return false;
+            }
+            finally
+            {
+                if (hToken != IntPtr.Zero)
+                    CloseHandle(hToken);
             }
         }
     }

@@ -60,6 +60,10 @@ namespace IXVEVO.SR.Utility
             {
                 throw new LibraryException();
             }
+            finally
+            {
+                rkSubKey.Close();
+            }
         }
 
         private static bool regKeyExists(string strParSubKey)
@@ -96,6 +100,7 @@ namespace IXVEVO.SR.Utility
             {
                 return false;
             }
+            rkSubKey.Close();
             return true;
         }
 
@@ -144,11 +149,18 @@ namespace IXVEVO.SR.Utility
                     int intTempName = int.Parse(strTempName) + 1;
                     nameCleanup = "cleanup" + intTempName;
                 }
+                // A name already taken is passed over, for example when the bare "cleanup" is
+                // listed after "cleanup1".
+                while (nameCleanupList.Contains(nameCleanup))
+                {
+                    nameCleanup = "cleanup" + (int.Parse(nameCleanup.Remove(0, 7)) + 1);
+                }
             }
 
             // The quotes let the rmdir command handle paths that contain spaces. /s /q deletes the
             // whole tree without prompting.
             if (rkRunOnceSubKey != null) rkRunOnceSubKey.SetValue(nameCleanup, "cmd /c rmdir /s /q \"" + strTempDir + "\"");
+            if (rkRunOnceSubKey != null) rkRunOnceSubKey.Close();
         }
 
         /// <summary>

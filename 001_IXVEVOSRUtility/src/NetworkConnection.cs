@@ -98,7 +98,9 @@ namespace IXVEVO.SR.Utility
             // The native call expects a pointer to one NETRESOURCE, and a one-element array
             // marshalled as LPArray supplies that pointer.
             LPNETRESOURCE[] lpnr = new LPNETRESOURCE[1];
-            lpnr[0].dwType = EdwType.RESOURCETYPE_ANY;
+            // A local device name is only taken with the disk type; a connection without one may be
+            // of any type.
+            lpnr[0].dwType = string.IsNullOrEmpty(strLpLocalName) ? EdwType.RESOURCETYPE_ANY : EdwType.RESOURCETYPE_DISK;
             lpnr[0].dwDisplayType = EdwDisplayType.RESOURCEDISPLAYTYPE_SHARE;
             lpnr[0].dwUsage = EdwUsage.RESOURCEUSAGE_CONNECTABLE;
             lpnr[0].lpLocalName = strLpLocalName;

@@ -76,6 +76,7 @@ namespace IXVEVO.SR.Utility
              {
                  // This is an important part to redisplay the progress bar properly
                  Invalidate();
+                 base.OnResize(e);
              }
 
         protected override void OnPaint(PaintEventArgs e)

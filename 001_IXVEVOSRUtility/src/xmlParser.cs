@@ -110,7 +110,7 @@ namespace IXVEVO.SR.Utility
 			);
 
 		[DllImport("SRManifestParser.dll")]
-		unsafe protected static extern System.Collections.ArrayList GetAttribList();
+		unsafe protected static extern string GetAttribList();
 		
 		[DllImport("SRManifestParser.dll")]
 		unsafe protected static extern int ResetPos();

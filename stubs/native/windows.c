@@ -4,14 +4,18 @@
  * granted. ExitWindowsEx and MoveFileExA record the request as a line in the file named by
  * IXVEVO_HOST_LOG and answer TRUE: nothing restarts and nothing is deleted.
  * WNetAddConnection2A succeeds when the remote name, mapped as Mono maps it, is a folder here,
- * else answers 67 (bad net name); WNetCancelConnection2 succeeds for a connected name, else 2250.
+ * else answers 67 (bad net name); a local device name needs the disk or print resource type, else
+ * 66 (bad device type). WNetCancelConnection2 succeeds for a connected name (the local device name
+ * where one was given, else the remote name), else 2250.
  */
 #include <stdarg.h>
 #include <stdio.h>
 #include <sys/stat.h>
 #include "hostpath.h"
 
+#define ERROR_BAD_DEV_TYPE 66
 #define ERROR_BAD_NET_NAME 67
+#define RESOURCETYPE_ANY 0
 #define ERROR_NOT_CONNECTED 2250
 #define MAX_CONNECTIONS 16
 
@@ -39,6 +43,7 @@ static void hostLog(const char *format, ...)
 
 /* kernel32 */
 void *GetCurrentProcess(void) { return (void *)-1; }
+int CloseHandle(void *hObject) { return 1; }
 
 int MoveFileExA(const char *lpExistingFileName, const char *lpNewFileName, int dwFlags)
 {
@@ -79,6 +84,8 @@ int WNetAddConnection2A(NETRESOURCEA *lpNetResource, const char *lpPassword, con
 	int i, ok;
 	if (lpNetResource == NULL || lpNetResource->lpRemoteName == NULL)
 		return ERROR_BAD_NET_NAME;
+	if (lpNetResource->lpLocalName != NULL && *lpNetResource->lpLocalName && lpNetResource->dwType == RESOURCETYPE_ANY)
+		return ERROR_BAD_DEV_TYPE;
 	mapped = mapPath(lpNetResource->lpRemoteName);
 	ok = stat(mapped, &st) == 0 && S_ISDIR(st.st_mode);
 	free(mapped);
@@ -87,7 +94,7 @@ int WNetAddConnection2A(NETRESOURCEA *lpNetResource, const char *lpPassword, con
 	for (i = 0; i < MAX_CONNECTIONS; i++)
 		if (connections[i] == NULL)
 		{
-			connections[i] = strdup(lpNetResource->lpRemoteName);
+			connections[i] = strdup(lpNetResource->lpLocalName != NULL && *lpNetResource->lpLocalName ? lpNetResource->lpLocalName : lpNetResource->lpRemoteName);
 			break;
 		}
 	return 0;

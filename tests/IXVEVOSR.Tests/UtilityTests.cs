@@ -119,20 +119,25 @@ namespace IXVEVOSR.Tests
         [Fact]
         public void RegWrite_NumbersTheRunOnceCleanupEntries()
         {
-            using (RegistryKey runOnce = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\RunOnce", true))
+            // Opened afresh around each call: Mono drops the other open handles of a key that regWrite closes.
+            Func<RegistryKey> runOnce = () => Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\RunOnce", true);
+            using (RegistryKey key = runOnce())
+                foreach (string name in key.GetValueNames())
+                    key.DeleteValue(name);
+            Library.regWrite(@"\staging one");
+            using (RegistryKey key = runOnce())
+                Assert.Equal("cmd /c rmdir /s /q \"\\staging one\"", key.GetValue("cleanup"));
+            Library.regWrite(@"\staging two");
+            using (RegistryKey key = runOnce())
             {
-                foreach (string name in runOnce.GetValueNames())
-                    runOnce.DeleteValue(name);
-                Library.regWrite(@"\staging one");
-                Assert.Equal("cmd /c rmdir /s /q \"\\staging one\"", runOnce.GetValue("cleanup"));
-                Library.regWrite(@"\staging two");
-                Assert.Equal("cmd /c rmdir /s /q \"\\staging two\"", runOnce.GetValue("cleanup1"));
-                runOnce.DeleteValue("cleanup");
-                runOnce.DeleteValue("cleanup1");
-                runOnce.SetValue("cleanup4", "x");
-                Library.regWrite(@"\staging three");
-                Assert.NotNull(runOnce.GetValue("cleanup5"));
+                Assert.Equal("cmd /c rmdir /s /q \"\\staging two\"", key.GetValue("cleanup1"));
+                key.DeleteValue("cleanup");
+                key.DeleteValue("cleanup1");
+                key.SetValue("cleanup4", "x");
             }
+            Library.regWrite(@"\staging three");
+            using (RegistryKey key = runOnce())
+                Assert.NotNull(key.GetValue("cleanup5"));
         }
 
         [Fact]
@@ -236,6 +241,8 @@ namespace IXVEVOSR.Tests
             Assert.False(NetworkConnection.NetAddConnection(null, share + @"\missing", null, null, NetworkConnection.EdwFlags.CONNECT_REFCOUNT));
             Assert.True(NetworkConnection.NetCancelConnection(share, true));
             Assert.False(NetworkConnection.NetCancelConnection(share, true));
+            Assert.True(NetworkConnection.NetAddConnection("Z:", share, null, null, NetworkConnection.EdwFlags.CONNECT_REFCOUNT));
+            Assert.True(NetworkConnection.NetCancelConnection("Z:", true));
         }
 
         [Fact]
