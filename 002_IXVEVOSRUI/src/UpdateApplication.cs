@@ -422,7 +422,7 @@ namespace IXVEVO.SR.UI
 			}
 			catch(IOException)
 			{
-				string[] strServerPath = frmStartUp._strSrPath.Split(new char[] {'\\'}, 5);
+				string[] strServerPath = frmStartUp._strSrPath.TrimEnd('\\').Split(new char[] {'\\'}, 5);
 				if(strServerPath.Length  >= 4) //in case of path like \\server\share
 				{
 					_objFrmMsg.Visible = false;
@@ -719,7 +719,7 @@ namespace IXVEVO.SR.UI
 				string l_strPriPlatfName = ROMCheckAPIs.mapProductIdToPlatformName(l_strPriProductId);
 				if(_SRLog)
 				{
-					DebugLog.addInformationEvent("PreUpdateReqs()", "s", string.Concat(l_strPriPlatfName.ToString(), ":Platform Name"));
+					DebugLog.addInformationEvent("PreUpdateReqs()", "s", string.Concat(l_strPriPlatfName, ":Platform Name"));
 				}
 				if(l_strPriPlatfName == null || l_strPriPlatfName == "")
 				{
@@ -760,6 +760,7 @@ namespace IXVEVO.SR.UI
 								if (choice == bts[0].Text)
 								{
 									SelfUpdate(cIarray[j].strLocation + cIarray[j].strInstallCommand, cIarray[j].strLocation, cIarray[j].strInstallCmdParams);
+									return;//to main
 								}
 							}
 							catch(System.Exception ex)
@@ -972,6 +973,7 @@ namespace IXVEVO.SR.UI
 				//wait for 5 secs
 				Thread.Sleep(5000);
 			}
+			prInstallROMCheck.Dispose();
 		}
 	
 		public static void SelfUpdate(string strParPath, string strParWorkingDir, string strParArgs)
@@ -1054,18 +1056,23 @@ namespace IXVEVO.SR.UI
 			}
 			catch(ManifestPlatformNotSupportedException mpSupEx) //specified platform is not found in the manifest
 			{
+				DebugLog.addErrorEvent("sp1InstallComplete()", "s", string.Format("{0}", mpSupEx.GetType().Name));
 			}
 			catch(ManifestOperationException mOpErr)
 			{
+				DebugLog.addErrorEvent("sp1InstallComplete()", "s", string.Format("{0}", mOpErr.GetType().Name));
 			}
 			catch(loadManifestException lmErr)
 			{
+				DebugLog.addErrorEvent("sp1InstallComplete()", "s", string.Format("{0}", lmErr.GetType().Name));
 			}
 			catch(RomCheckException rError)
 			{
+				DebugLog.addErrorEvent("sp1InstallComplete()", "s", string.Format("{0}", rError.GetType().Name));
 			}
 			catch(System.Exception exc)
 			{
+				DebugLog.addErrorEvent("sp1InstallComplete()", "s", string.Format("{0}- {1}", exc.GetType().Name, exc.Message));
 			}	
 		}
 

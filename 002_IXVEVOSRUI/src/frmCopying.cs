@@ -24,10 +24,10 @@ namespace IXVEVO.SR.UI
 	public sealed class frmCopying : System.Windows.Forms.Form
 	{
 		/// <summary>
-		/// Destination paths of every file copied so far, in copy order, for cleanUp to delete. It
-		/// has a fixed 256 slots, and every file inside a copied folder takes a slot of its own.
+		/// Destination paths of every file copied so far, in copy order, for cleanUp to delete. Every
+		/// file inside a copied folder takes an entry of its own.
 		/// </summary>
-		private string[] _arrFilesCopiedPath=new string[256];
+		private ArrayList _arrFilesCopiedPath=new ArrayList();
 		private System.Windows.Forms.Label labelFileName;
 		private System.Windows.Forms.Label labelCopying;
 		
@@ -191,7 +191,7 @@ namespace IXVEVO.SR.UI
 
 
 		/// <summary>
-		/// Deletes every recorded destination and steps the bar back by Step for each slot until it
+		/// Deletes every recorded destination and steps the bar back by Step for each one until it
 		/// reaches Minimum, so the bar runs backward as files are removed. A failed delete is
 		/// logged and the loop goes on. It then closes the form as an internal close and calls the
 		/// failed callback.
@@ -275,11 +275,11 @@ namespace IXVEVO.SR.UI
 						if (File.Exists(strSingleSourceDest._strSource))
 						{
 							// Removes the last path segment to get the parent folder.
-							// C:\App\bin\x.dll splits into C:, App, bin and x.dll, and the Replace
-							// leaves C:\App\bin\, which is created if absent.
+							// C:\App\bin\x.dll splits into C:, App, bin and x.dll, and cutting off
+							// the last leaves C:\App\bin\, which is created if absent.
 							string[] strSplit=strSingleSourceDest._strDestination.Split('\\');
 
-							string strDirPath=strSingleSourceDest._strDestination.Replace(strSplit[strSplit.Length-1],"");
+							string strDirPath=strSingleSourceDest._strDestination.Substring(0,strSingleSourceDest._strDestination.Length-strSplit[strSplit.Length-1].Length);
 
 							if (!Directory.Exists(strDirPath))
 								Directory.CreateDirectory(strDirPath);
@@ -287,7 +287,7 @@ namespace IXVEVO.SR.UI
 							// Overwrites any existing destination; the path is recorded for undo
 							// only after the copy succeeds.
 							File.Copy(strSingleSourceDest._strSource,strSingleSourceDest._strDestination,true);
-							_arrFilesCopiedPath[iCompCounter]=strSingleSourceDest._strDestination;
+							_arrFilesCopiedPath.Add(strSingleSourceDest._strDestination);
 							iCompCounter++;
 						}
 						//Source is a directory
@@ -296,8 +296,8 @@ namespace IXVEVO.SR.UI
 							// Every file that copyDir placed is recorded, so an undo also removes
 							// files deep inside copied subfolders.
 							string[] strArrSourceCopied=copyDir(strSingleSourceDest._strSource,strSingleSourceDest._strDestination);
-							foreach (string s in strArrSourceCopied)
-								_arrFilesCopiedPath[iCompCounter++]=s;
+							_arrFilesCopiedPath.AddRange(strArrSourceCopied);
+							iCompCounter+=strArrSourceCopied.Length;
 						}
 						//source is neither directory nor file
 						else
@@ -400,9 +400,10 @@ namespace IXVEVO.SR.UI
 			}
 			catch (Exception e)
 			{
-				// Any other exception is logged, the skip list emptied and the form closed
-				// internally, without calling cleanUp.
+				// Any other exception is logged and undone through cleanUp as well, the skip list
+				// emptied and the form closed internally.
 				DebugLog.addErrorEvent("startCopy()","s",string.Format("Unkown Exception:{0}- {1}",e.GetType().Name,e.Message));
+				cleanUp();
 				UpdateApplication._arrrComponentsSkippedWhileCopy.Clear();
 				_blnUsrExiting=false;
 				this.Close();

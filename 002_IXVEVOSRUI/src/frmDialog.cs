@@ -174,6 +174,7 @@ namespace IXVEVO.SR.UI
 			string strToRet= frmDisp._strClickedText;
 
 			frmDisp.Visible=false;
+			frmDisp.Dispose();
 
 			return strToRet;
 		}

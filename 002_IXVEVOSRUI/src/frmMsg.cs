@@ -120,7 +120,7 @@ namespace IXVEVO.SR.UI
     
 			Graphics g = e.Graphics; 
 			Draw3DBorder(g); 
-			g.Dispose(); 
+			base.OnPaint(e); 
 
 		}
 

@@ -81,6 +81,10 @@ namespace IXVEVO.SR.UI
 		private System.Windows.Forms.Panel[] _panelLogIcon;
 		private Process _prInstaller = null;
 		/// <summary>
+		/// Set when the update check ended in an error rather than finding no new updates.
+		/// </summary>
+		private bool _blnTask2Failed = false;
+		/// <summary>
 		/// Required designer variable.
 		/// </summary>
 		private System.ComponentModel.Container components = null;
@@ -248,11 +252,11 @@ namespace IXVEVO.SR.UI
 				_labelLogs[intLogLabelIterator].Text = localizedStrings._str_task2_fail;
 			    _labelLogs[intLogLabelIterator].Location = new Point(_labelLogs[intLogLabelIterator].Location.X, _labelLogs[intLogLabelIterator].Location.Y + 2);
                 _labelLogs[intLogLabelIterator].Visible = true;
-				_iconLog[intLogLabelIterator] = SystemIcons.Exclamation;
+				_iconLog[intLogLabelIterator] = _blnTask2Failed ? SystemIcons.Error : SystemIcons.Exclamation;
 				_panelLogIcon[intLogLabelIterator].Visible = true;
 				this._panelLogIcon[intLogLabelIterator].Invalidate();
-				labelStatus2.Text = strSucessString;
-				labelStatus2.ForeColor = System.Drawing.Color.Green;
+				labelStatus2.Text = _blnTask2Failed ? strFailedString : strSucessString;
+				labelStatus2.ForeColor = _blnTask2Failed ? System.Drawing.Color.Red : System.Drawing.Color.Green;
 				intLogLabelIterator++;
 				smoothProgressbar1.Value = 100;
 				labelStatus3.Text = strCancelledString;
@@ -775,11 +779,13 @@ namespace IXVEVO.SR.UI
 			catch(ManifestPlatformNotSupportedException)
 			{
 				DebugLog.addErrorEvent("task2_exec()","s","ManifestPlatformNotSupportedException");
+				_blnTask2Failed = true;
 				return false;
 			}
 			catch(Exception objtask2_exec_Exception)
 			{
 				DebugLog.addErrorEvent("task2_exec()","s",string.Format("{0}- {1}",objtask2_exec_Exception.GetType().Name,objtask2_exec_Exception.Message));
+				_blnTask2Failed = true;
 				return false;
 			}
 		}

@@ -179,6 +179,7 @@ namespace IXVEVOSR.Tests
                 Assert.Equal("Success", Program.Text(tasks, "labelStatus1"));
                 Assert.Equal("System recognized as a valid IXVEVO Storage Server 200", Program.Text(tasks, "TaskLog1"));
                 Assert.Equal("No new updates", Program.Text(tasks, "TaskLog2"));
+                Assert.Equal("Success", Program.Text(tasks, "labelStatus2"));
                 Program.Press(tasks, "Ok");
                 Assert.True(program.Ended(), Host.DebugLog);
             }
@@ -227,7 +228,7 @@ namespace IXVEVOSR.Tests
                     Program.Press(Message(program, localizedStrings._str_SelfUpdate), "Continue");
                     Assert.True(program.Ended());
                 }
-                Assert.Matches(@"^selfupdate\.exe /q \(in /[0-9a-f-]{36}/IXVEVO/Components/SelfUpdate\)\n", Host.HostLog);
+                Assert.Matches(@"^selfupdate\.exe /q \(in /[0-9a-f-]{36}/IXVEVO/Components/SelfUpdate\)\n$", Host.HostLog);
             });
         }
 

@@ -6,6 +6,7 @@ using System.Reflection;
 using System.Text.RegularExpressions;
 using IXVEVO.SR.ManifestOperations;
 using IXVEVO.SR.UI;
+using IXVEVO.SR.Utility;
 using Xunit;
 
 namespace IXVEVOSR.Tests
@@ -36,11 +37,13 @@ namespace IXVEVOSR.Tests
             bool passed = false, failed = false;
             frmCopying copying = new frmCopying(new[] {
                 new copyInstr(Host.WindowsPath(Path.Combine(from, "a.msi")), Host.WindowsPath(Path.Combine(to, "sub", "a.msi"))),
-                new copyInstr(Host.WindowsPath(Path.Combine(from, "gone.msi")), Host.WindowsPath(Path.Combine(to, "gone.msi"))) },
+                new copyInstr(Host.WindowsPath(Path.Combine(from, "gone.msi")), Host.WindowsPath(Path.Combine(to, "gone.msi"))) }
+                .Concat(Enumerable.Range(0, 300).Select(i => new copyInstr(Host.WindowsPath(Path.Combine(from, "a.msi")), Host.WindowsPath(Path.Combine(to, "many", i + ".msi"))))).ToArray(),
                 () => passed = true, () => failed = true);
             copying.startCopy();
             Assert.True(passed && !failed);
             Assert.Equal("a", File.ReadAllText(Path.Combine(to, "sub", "a.msi")));
+            Assert.Equal(300, Directory.GetFiles(Path.Combine(to, "many")).Length);
             Assert.Equal(new object[] { Host.WindowsPath(Path.Combine(to, "gone.msi")) }, UpdateApplication._arrrComponentsSkippedWhileCopy.ToArray());
         }
 
@@ -60,6 +63,14 @@ namespace IXVEVOSR.Tests
             Assert.True(failed && !passed);
             Assert.False(File.Exists(Path.Combine(to, "a.msi")));
             Assert.Empty(UpdateApplication._arrrComponentsSkippedWhileCopy);
+            failed = false;
+            copying = new frmCopying(new[] {
+                new copyInstr(Host.WindowsPath(Path.Combine(from, "a.msi")), Host.WindowsPath(Path.Combine(to, "a.msi"))),
+                new copyInstr(Host.WindowsPath(Path.Combine(from, "b.msi")), null) },
+                () => passed = true, () => failed = true);
+            copying.startCopy();
+            Assert.True(failed && !passed);
+            Assert.False(File.Exists(Path.Combine(to, "a.msi")));
         }
 
         [Fact]
@@ -83,6 +94,18 @@ namespace IXVEVOSR.Tests
                 new[] { 1, 2, 3, 4 }.Select(i => Program.Text(tasks, "TaskLog" + i)));
             Assert.True(run.Wait(15000));
             Assert.Equal("setup.exe /zC:\\hpnas\\SR /" + Regex.Match(Host.HostLog, @"/(\w+) /DVDRoot").Groups[1].Value + " /DVDRoot:" + root.TrimEnd('\\') + " (in " + media + "/IXVEVO/ServiceRelease)\n", Host.HostLog);
+        }
+
+        [Fact]
+        public void J8_UpdateCheckThatFailsIsShownFailed()
+        {
+            string root = Host.WindowsPath(Host.MediaCopy(m => m.Replace("<platform name=\"IXVEVO NAS 200\"/>", ""))) + "\\";
+            UpdateApplication._blnIsRemoteLocation = false;
+            ManifestRoutines.strRemoteManifestLocation = root + @"IXVEVO\Update\RemoteManifest.xml";
+            frmTasks tasks = new frmTasks(root);
+            tasks.startTasks();
+            Assert.Equal("No new updates", Program.Text(tasks, "TaskLog2"));
+            Assert.Equal(localizedStrings._str_Failed, Program.Text(tasks, "labelStatus2"));
         }
 
         [Fact]
