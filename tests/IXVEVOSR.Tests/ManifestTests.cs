@@ -92,7 +92,7 @@ namespace IXVEVOSR.Tests
             string root = Load(Host.MediaCopy(m => m
                 .Replace("type=\"selfupdate\" version=\"1.0.0.0\"", "type=\"selfupdate\" version=\"9.0.0.0\"")
                 .Replace("type=\"registry\" key=\"HKEY_LOCAL_MACHINE\\SOFTWARE\\Microsoft\\ServerAppliance\" name=\"RomCheck\" value=\"2.1\"", "type=\"file\" path=\"\\missing\\romcheck.dll\" version=\"2.1\"")
-                .Replace("type=\"registry\" key=\"HKEY_LOCAL_MACHINE\\SOFTWARE\\Microsoft\\Windows NT\\CurrentVersion\" name=\"CSDVersion\" value=\"Service Pack 1\"", "type=\"script\" scriptname=\"..\\BackupAgent\\check_installed.sh\"")
+                .Replace("type=\"registry\" key=\"HKEY_LOCAL_MACHINE\\SOFTWARE\\Microsoft\\Windows NT\\CurrentVersion\" name=\"CSDVersion\" value=\"Service Pack 1\"", "type=\"script\" scriptname=\"..\\MonitoringAgent\\check_missing.sh\"")
                 .Replace("name=\"Current_Release\" value=\"3.5\"/>\n              </component_install_verify>\n            </component_install>\n          </component_installation>\n        </component>\n      </components>\n    </category>\n    <category name=\"Storage Management\">",
                          "name=\"Current_Release\" value=\"3.4\"/>\n              </component_install_verify>\n            </component_install>\n          </component_installation>\n        </component>\n      </components>\n    </category>\n    <category name=\"Storage Management\">")));
             componentInstall[] components;

@@ -293,19 +293,20 @@ namespace IXVEVO.SR.ManifestOperations
 											if (xmlParser.FindTag("component_install_command") == "component_install_command")
 											{
 												string strCompIntllFileName = xmlParser.GetTagData();
-												if ((strCompIntllFileName != null) | (strCompIntllFileName != ""))
+												if ((strCompIntllFileName != null) && (strCompIntllFileName != ""))
 												{
 													try{
+														arrParLocations.Add(strCompLocation + strCompIntllFileName);
 														if (File.Exists(strCompLocation + strCompIntllFileName))
 															iSpaceRqd = iSpaceRqd + (new FileInfo(strCompLocation + strCompIntllFileName)).Length;
 														else if (Directory.Exists(strCompLocation + strCompIntllFileName))
 														{
 															iSpaceRqd = iSpaceRqd + Library.getDirSize(strCompLocation + strCompIntllFileName);
 														}
-														arrParLocations.Add(strCompLocation + strCompIntllFileName);
 													}
-													catch(Exception)
+													catch(Exception excp)
 													{
+														IXVEVO.SR.Utility.DebugLog.addErrorEvent("getSpaceRequired", IXVEVO.SR.Utility.DebugLog.Categories.Configuration, string.Format("Exception while reading the size of {0}; {1}- {2}", strCompLocation + strCompIntllFileName, excp.GetType().Name, excp.Message));
 													}
 												}
 											}
@@ -620,7 +621,7 @@ namespace IXVEVO.SR.ManifestOperations
 												proc.StartInfo = runCommand;
 												proc.Start(); proc.WaitForExit();
 												int exitCode = proc.ExitCode;
-												if (exitCode == 0)
+												if (exitCode != 0)
 												{
 													blnResult = false;
 													xmlParser.GetOutOfTag();
@@ -1033,7 +1034,7 @@ namespace IXVEVO.SR.ManifestOperations
 									if (xmlParser.FindTag("component_install_command") == "component_install_command")
 									{
 										string strCompIntllFileName = xmlParser.GetTagData();
-										if ((strCompIntllFileName != null) | (strCompIntllFileName != "") | (strCompLocation != null) | (strCompLocation.Trim() != "")
+										if ((strCompIntllFileName != null) && (strCompIntllFileName != "") && (strCompLocation != null) && (strCompLocation.Trim() != "")
 											&& arrParComponentsSkippedWhileCopy.Contains(string.Format(@"{0}\{1}", strCompLocation, strCompIntllFileName)))
 										{
 											blnIsLoadOptUpdate = true;
@@ -1300,7 +1301,7 @@ public static bool FileVersionCompare(string FileVersion , string FileVersionxml
 			bool result = false ;
 			string[] strArray =FileVersion.Split('.');
 			string[] strArrayxml = FileVersionxml.Split('.');
-			for (int i = 0 ; i < strArray.Length; i ++)
+			for (int i = 0 ; i < strArray.Length && i < strArrayxml.Length; i ++)
 			{
 				if(Convert.ToInt32(strArray[i]) > Convert.ToInt32(strArrayxml[i]))
 				{ 
