@@ -60,10 +60,10 @@ namespace IXVEVO.SR.UI
 		/// <summary>
 		/// components that will be skipped while copying
 		/// </summary>
-		public static System.Collections.ArrayList _arrrComponentsSkippedWhileCopy ;
+		public static System.Collections.ArrayList _arrComponentsSkippedWhileCopy ;
 		static UpdateApplication()
 		{
-			_arrrComponentsSkippedWhileCopy= new ArrayList();
+			_arrComponentsSkippedWhileCopy= new ArrayList();
 		}
 		/// <summary>
 		/// The main entry point for the application.
@@ -734,8 +734,8 @@ namespace IXVEVO.SR.UI
 
 					
 
-				bool blnWarnedRequiredCs = ManifestRoutines.checkPrerequisiteComponents(out cIarray, l_strPriPlatfName, frmStartUp._strSrPath);
-				if(false == blnWarnedRequiredCs) //all prereq are not installed 
+				bool blnPreReqsInstalled = ManifestRoutines.checkPrerequisiteComponents(out cIarray, l_strPriPlatfName, frmStartUp._strSrPath);
+				if(false == blnPreReqsInstalled) //all prereq are not installed 
 				{
 
 					//for self update

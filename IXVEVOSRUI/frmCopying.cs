@@ -3,7 +3,7 @@
  * and undoes the copy when it fails. startCopy walks the copyInstr array in order, copying single
  * files directly or whole folder trees through copyDir. It records every destination file in
  * _arrFilesCopiedPath and each missing source in
- * UpdateApplication._arrrComponentsSkippedWhileCopy. On success it closes the form and calls the
+ * UpdateApplication._arrComponentsSkippedWhileCopy. On success it closes the form and calls the
  * passed callback; on a fatal exception cleanUp deletes the recorded files and calls the failed
  * callback. _blnUsrExiting tells the Closing handler whether a close came from the user, which
  * aborts the copy thread and undoes the copy, or from the code itself.
@@ -48,10 +48,10 @@ namespace IXVEVO.SR.UI
 		//Delegates for sending back events to the UpdateApp class
 		public delegate void copyPassed(); copyPassed _funcPassed;
 		/// <summary>
-		/// _funcPassed runs after a complete pass and _funcFalied after cleanUp; either may be null
+		/// _funcPassed runs after a complete pass and _funcFailed after cleanUp; either may be null
 		/// and is then skipped.
 		/// </summary>
-		public delegate void copyFailed(); copyFailed _funcFalied;
+		public delegate void copyFailed(); copyFailed _funcFailed;
 
 
 
@@ -78,7 +78,7 @@ namespace IXVEVO.SR.UI
 		{
 
 			_funcPassed=funcParPass;
-			_funcFalied=funcParFailed;
+			_funcFailed=funcParFailed;
 			InitializeComponent();
 			// progressBarCopy1 is an alias of the designer bar, and all progress code goes through
 			// it.
@@ -220,8 +220,8 @@ namespace IXVEVO.SR.UI
 				_blnUsrExiting=false;
 				this.Close();
 				_blnUsrExiting=true;
-				if (_funcFalied!=null)
-					_funcFalied();
+				if (_funcFailed!=null)
+					_funcFailed();
 			}
 		}
 
@@ -233,7 +233,7 @@ namespace IXVEVO.SR.UI
 			{
 				// Each pass starts with an empty skip list; entries are added only for sources
 				// found missing.
-				UpdateApplication._arrrComponentsSkippedWhileCopy.Clear();
+				UpdateApplication._arrComponentsSkippedWhileCopy.Clear();
 
 				//reset so that files can be deleted later
 				frmCopying._blnCleanUpPerformed=false;
@@ -259,11 +259,11 @@ namespace IXVEVO.SR.UI
 
 				DebugLog.addInformationEvent("Source Directory","s","Source Directory:"+UpdateApplication._strLocalTempDir);
 				labelFileName.Text = UpdateApplication._strLocalTempDir;
-				foreach (copyInstr strSingleSourceDest in _arrCopyFiles )
+				foreach (copyInstr objSingleSourceDest in _arrCopyFiles )
 				{
 					try
 					{
-						labelFileName.Text=strSingleSourceDest._strSource;
+						labelFileName.Text=objSingleSourceDest._strSource;
 						labelCopying.Text="Copying";
 
 						labelFileName.Update();
@@ -272,30 +272,30 @@ namespace IXVEVO.SR.UI
 						labelCopying.Invalidate();
 
 						//Source, is a file
-						if (File.Exists(strSingleSourceDest._strSource))
+						if (File.Exists(objSingleSourceDest._strSource))
 						{
 							// Removes the last path segment to get the parent folder.
 							// C:\App\bin\x.dll splits into C:, App, bin and x.dll, and cutting off
 							// the last leaves C:\App\bin\, which is created if absent.
-							string[] strSplit=strSingleSourceDest._strDestination.Split('\\');
+							string[] strSplit=objSingleSourceDest._strDestination.Split('\\');
 
-							string strDirPath=strSingleSourceDest._strDestination.Substring(0,strSingleSourceDest._strDestination.Length-strSplit[strSplit.Length-1].Length);
+							string strDirPath=objSingleSourceDest._strDestination.Substring(0,objSingleSourceDest._strDestination.Length-strSplit[strSplit.Length-1].Length);
 
 							if (!Directory.Exists(strDirPath))
 								Directory.CreateDirectory(strDirPath);
 						
 							// Overwrites any existing destination; the path is recorded for undo
 							// only after the copy succeeds.
-							File.Copy(strSingleSourceDest._strSource,strSingleSourceDest._strDestination,true);
-							_arrFilesCopiedPath.Add(strSingleSourceDest._strDestination);
+							File.Copy(objSingleSourceDest._strSource,objSingleSourceDest._strDestination,true);
+							_arrFilesCopiedPath.Add(objSingleSourceDest._strDestination);
 							iCompCounter++;
 						}
 						//Source is a directory
-						else if (Directory.Exists(strSingleSourceDest._strSource))
+						else if (Directory.Exists(objSingleSourceDest._strSource))
 						{
 							// Every file that copyDir placed is recorded, so an undo also removes
 							// files deep inside copied subfolders.
-							string[] strArrSourceCopied=copyDir(strSingleSourceDest._strSource,strSingleSourceDest._strDestination);
+							string[] strArrSourceCopied=copyDir(objSingleSourceDest._strSource,objSingleSourceDest._strDestination);
 							_arrFilesCopiedPath.AddRange(strArrSourceCopied);
 							iCompCounter+=strArrSourceCopied.Length;
 						}
@@ -304,10 +304,10 @@ namespace IXVEVO.SR.UI
 						{
 							// A source that is neither a file nor a folder, including a null one,
 							// is recorded as skipped and the loop goes on without failing.
-							UpdateApplication._arrrComponentsSkippedWhileCopy.Add(strSingleSourceDest._strDestination);
+							UpdateApplication._arrComponentsSkippedWhileCopy.Add(objSingleSourceDest._strDestination);
 							if (UpdateApplication._SRLog )
 							{
-								DebugLog.addErrorEvent("startCopy()","s",string.Format("File\\Directory [{0}] Missing",strSingleSourceDest._strSource));
+								DebugLog.addErrorEvent("startCopy()","s",string.Format("File\\Directory [{0}] Missing",objSingleSourceDest._strSource));
 							}
 						}
 					}
@@ -318,7 +318,7 @@ namespace IXVEVO.SR.UI
 						// rest of the list nor the passed callback runs.
 						DebugLog.addErrorEvent("startCopy()","s",string.Format("{0}- {1}",eUnaac.GetType().Name,eUnaac.Message));
 						cleanUp();
-						UpdateApplication._arrrComponentsSkippedWhileCopy.Clear();
+						UpdateApplication._arrComponentsSkippedWhileCopy.Clear();
 						_blnUsrExiting=false;
 						this.Close();
 						_blnUsrExiting=true;
@@ -328,7 +328,7 @@ namespace IXVEVO.SR.UI
 					{
 						DebugLog.addErrorEvent("startCopy()","s",string.Format("{0}- {1}",eArgNull.GetType().Name,eArgNull.Message));
 						cleanUp();
-						UpdateApplication._arrrComponentsSkippedWhileCopy.Clear();
+						UpdateApplication._arrComponentsSkippedWhileCopy.Clear();
 						_blnUsrExiting=false;
 						this.Close();
 						_blnUsrExiting=true;
@@ -338,7 +338,7 @@ namespace IXVEVO.SR.UI
 					{
 						DebugLog.addErrorEvent("startCopy()","s",string.Format("{0}- {1}",ePathTooLong.GetType().Name,ePathTooLong.Message));
 						cleanUp();
-						UpdateApplication._arrrComponentsSkippedWhileCopy.Clear();
+						UpdateApplication._arrComponentsSkippedWhileCopy.Clear();
 						_blnUsrExiting=false;
 						this.Close();
 						_blnUsrExiting=true;
@@ -350,19 +350,19 @@ namespace IXVEVO.SR.UI
 						// continues. These catches and the PathTooLongException one must stay
 						// above the IOException catch because they derive from it; C# rejects a
 						// catch that follows its base type.
-						UpdateApplication._arrrComponentsSkippedWhileCopy.Add(strSingleSourceDest._strDestination);
+						UpdateApplication._arrComponentsSkippedWhileCopy.Add(objSingleSourceDest._strDestination);
 						DebugLog.addErrorEvent("startCopy()","s",string.Format("{0}- {1}",eDirNotFound.GetType().Name,eDirNotFound.Message));
 					}
 					catch (FileNotFoundException eFileNotFound)
 					{
-						UpdateApplication._arrrComponentsSkippedWhileCopy.Add(strSingleSourceDest._strDestination);
+						UpdateApplication._arrComponentsSkippedWhileCopy.Add(objSingleSourceDest._strDestination);
 						DebugLog.addErrorEvent("startCopy()","s",string.Format("{0}- {1}",eFileNotFound.GetType().Name,eFileNotFound.Message));
 					}
 					catch(IOException eIOException)
 					{
 						DebugLog.addErrorEvent("startCopy()","s",string.Format("{0}- {1}",eIOException.GetType().Name,eIOException.Message));
 						cleanUp();
-						UpdateApplication._arrrComponentsSkippedWhileCopy.Clear();
+						UpdateApplication._arrComponentsSkippedWhileCopy.Clear();
 						_blnUsrExiting=false;
 						this.Close();
 						_blnUsrExiting=true;
@@ -372,7 +372,7 @@ namespace IXVEVO.SR.UI
 					{
 						DebugLog.addErrorEvent("startCopy()","s",string.Format("{0}- {1}",eNotSupportedEx.GetType().Name,eNotSupportedEx.Message));
 						cleanUp();
-						UpdateApplication._arrrComponentsSkippedWhileCopy.Clear();
+						UpdateApplication._arrComponentsSkippedWhileCopy.Clear();
 						_blnUsrExiting=false;
 						this.Close();
 						_blnUsrExiting=true;
@@ -382,7 +382,7 @@ namespace IXVEVO.SR.UI
 					{
 						DebugLog.addErrorEvent("startCopy()","s",string.Format("Unkown Exception:{0}- {1}",eArgumentException.GetType().Name,eArgumentException.Message));
 						cleanUp();
-						UpdateApplication._arrrComponentsSkippedWhileCopy.Clear();
+						UpdateApplication._arrComponentsSkippedWhileCopy.Clear();
 						_blnUsrExiting=false;
 						this.Close();
 						_blnUsrExiting=true;
@@ -404,7 +404,7 @@ namespace IXVEVO.SR.UI
 				// emptied and the form closed internally.
 				DebugLog.addErrorEvent("startCopy()","s",string.Format("Unkown Exception:{0}- {1}",e.GetType().Name,e.Message));
 				cleanUp();
-				UpdateApplication._arrrComponentsSkippedWhileCopy.Clear();
+				UpdateApplication._arrComponentsSkippedWhileCopy.Clear();
 				_blnUsrExiting=false;
 				this.Close();
 				_blnUsrExiting=true;

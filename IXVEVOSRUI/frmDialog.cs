@@ -25,7 +25,7 @@ namespace IXVEVO.SR.UI
 		private const int _intBtnWidth=100;
 		private const int _intBtnSpacing=20;
 		private const int _intFrmMinWidth=500;
-		private const int _intFrmMinHeigth=128;
+		private const int _intFrmMinHeight=128;
 
 		/// <summary>
 		/// A label field that stores this form's message
@@ -138,16 +138,16 @@ namespace IXVEVO.SR.UI
 			int intBtnSpaceSum=(_intBtnWidth*intNumBtns)+(intNumBtns+1)*_intBtnSpacing;
 
 			//setting the client size. if the width is smaller than _intFrmMinWidth then just use the default
-			int _intMyClientWidth=(intBtnSpaceSum>_intFrmMinWidth)?intBtnSpaceSum:_intFrmMinWidth;
+			int intMyClientWidth=(intBtnSpaceSum>_intFrmMinWidth)?intBtnSpaceSum:_intFrmMinWidth;
 			// Width example: 3 buttons need 100*3 + 4*20 = 380, which is below 500, so the form is
 			// 500 wide; 5 buttons need 620, which becomes the width. The height always stays 128.
-			frmDisp.ClientSize=new Size(_intMyClientWidth,_intFrmMinHeigth);
+			frmDisp.ClientSize=new Size(intMyClientWidth,_intFrmMinHeight);
 
 
 			// Below the minimum the row is centered: with 3 buttons the first starts at 20 +
 			// (500-380)/2 = 80, giving buttons at 80, 200 and 320. Above the minimum the row
 			// starts at 20.
-			int intLeftStartFor1stBtn=(intBtnSpaceSum>_intFrmMinWidth)?_intBtnSpacing:_intBtnSpacing+((_intMyClientWidth-intBtnSpaceSum)/2);
+			int intLeftStartFor1stBtn=(intBtnSpaceSum>_intFrmMinWidth)?_intBtnSpacing:_intBtnSpacing+((intMyClientWidth-intBtnSpaceSum)/2);
 
 			int intCounter=0;
 

@@ -365,39 +365,39 @@ namespace IXVEVO.SR.UI
             this.lblKey[0].Text = localizedStrings._str_Collecting_Info;
             // Init must finish before _objData is read below.
             IXVEVO.SR.serverInfo.nasServer.Init();
-            for (int arrStart = 0; arrStart < IXVEVO.SR.serverInfo.nasServer._intDataElems; arrStart++)
+            for (int intRow = 0; intRow < IXVEVO.SR.serverInfo.nasServer._intDataElems; intRow++)
             {
                 // Row 1 key is widened to 370 so its text can run across the data column, which is
                 // left empty for that row.
-                if (arrStart == 1)
-                    this.lblKey[arrStart].Width = 370;
-                this.lblKey[arrStart].Text = IXVEVO.SR.serverInfo.nasServer._objData[arrStart].strKey.Trim();
+                if (intRow == 1)
+                    this.lblKey[intRow].Width = 370;
+                this.lblKey[intRow].Text = IXVEVO.SR.serverInfo.nasServer._objData[intRow].strKey.Trim();
 
                 // A blank key falls back to strDefaultKey; if that is blank too, the label is
                 // taken off the group box but stays in lblKey.
-                if (this.lblKey[arrStart].Text == "")
+                if (this.lblKey[intRow].Text == "")
                 {
-                    this.lblKey[arrStart].Text = IXVEVO.SR.serverInfo.nasServer._objData[arrStart].strDefaultKey.Trim();
+                    this.lblKey[intRow].Text = IXVEVO.SR.serverInfo.nasServer._objData[intRow].strDefaultKey.Trim();
                 }
-                if (this.lblKey[arrStart].Text == "")
+                if (this.lblKey[intRow].Text == "")
                 {
-                    this.groupBoxServerInfo.Controls.Remove(this.lblKey[arrStart]);
+                    this.groupBoxServerInfo.Controls.Remove(this.lblKey[intRow]);
                 }
 
                 // Rows 0 and 1 show key text only; lblData[0] is never created, so data text is
                 // written only from row 2 on.
-                if ((arrStart != 0) && (arrStart != 1))
+                if ((intRow != 0) && (intRow != 1))
                 {
-                    if (arrStart == 5)
-                        this.lblData[arrStart].Width = 233;
-                    this.lblData[arrStart].Text = IXVEVO.SR.serverInfo.nasServer._objData[arrStart].strData.Trim();
+                    if (intRow == 5)
+                        this.lblData[intRow].Width = 233;
+                    this.lblData[intRow].Text = IXVEVO.SR.serverInfo.nasServer._objData[intRow].strData.Trim();
                     //populate the version for R2
-                    if (arrStart == 4 && IXVEVO.SR.serverInfo.nasServer.ServerType() == "R2")
+                    if (intRow == 4 && IXVEVO.SR.serverInfo.nasServer.ServerType() == "R2")
                     {
-                        this.lblData[arrStart].Text = "v" + System.Reflection.Assembly.GetExecutingAssembly().GetName().Version.ToString();
+                        this.lblData[intRow].Text = "v" + System.Reflection.Assembly.GetExecutingAssembly().GetName().Version.ToString();
                     }
                 }
-            } //for (int arrStart
+            } //for (int intRow
         }
 
         private void frmStartUp_Load(object sender, EventArgs e)

@@ -29,13 +29,13 @@ namespace IXVEVO.SR.UI
         private string strCancelledString;
 
 		private const int _intLabelLogsWidth = 200;
-		private const int _intLabelLogsHeigth = 24;
+		private const int _intLabelLogsHeight = 24;
 		private const int _intLabelLogsX = 45;
 		private const int _intLabelLogsY = 53;
 		private const int _intLabelLogsYIncr = 29;
 
 		private const int _intPanelLogIconWidth = 24;
-		private const int _intPanelLogIconHeigth = 24;
+		private const int _intPanelLogIconHeight = 24;
 		private const int _intPanelLogIconX = 16;
 		private const int _intPanelLogIconY = 53;
 		private const int _intPanelLogIconYIncr = 29;
@@ -143,13 +143,13 @@ namespace IXVEVO.SR.UI
 				_labelLogs[intLogLabelIterator] = new Label();
 				// Rows are 29 pixels apart. Example: slot 2 sits at Y = 53 + 29*2 = 111.
 				_labelLogs[intLogLabelIterator].Location = new System.Drawing.Point(_intLabelLogsX,_intLabelLogsY + _intLabelLogsYIncr*(intLogLabelIterator));
-				_labelLogs[intLogLabelIterator].Size = new System.Drawing.Size(_intLabelLogsWidth,_intLabelLogsHeigth);
+				_labelLogs[intLogLabelIterator].Size = new System.Drawing.Size(_intLabelLogsWidth,_intLabelLogsHeight);
 				_labelLogs[intLogLabelIterator].Name = string.Format("TaskLog{0}", (intLogLabelIterator+1).ToString() );
 				_labelLogs[intLogLabelIterator].Visible = true;
 				_labelLogs[intLogLabelIterator].Text = "";
 				
 				_panelLogIcon[intLogLabelIterator] = new Panel();
-				_panelLogIcon[intLogLabelIterator].Size = new System.Drawing.Size(_intPanelLogIconWidth,_intPanelLogIconHeigth);
+				_panelLogIcon[intLogLabelIterator].Size = new System.Drawing.Size(_intPanelLogIconWidth,_intPanelLogIconHeight);
 				_panelLogIcon[intLogLabelIterator].Location  = new System.Drawing.Point(_intPanelLogIconX,_intPanelLogIconY + _intPanelLogIconYIncr*(intLogLabelIterator));
 				_panelLogIcon[intLogLabelIterator].Paint += new PaintEventHandler(PanelLogIcon_Paint);
 				_panelLogIcon[intLogLabelIterator].Visible = true;
@@ -183,9 +183,9 @@ namespace IXVEVO.SR.UI
 			smoothProgressbar1.Step = 10;
 			smoothProgressbar1.Value = 0;
 			// Icons stay hidden until a task writes its log entry, so unused slots show nothing.
-			for(int _intPanelIterator=0;_intPanelIterator<this._labelLogs.Length;_intPanelIterator++)
+			for(int intPanelIterator=0;intPanelIterator<this._labelLogs.Length;intPanelIterator++)
 			{
-				this._panelLogIcon[_intPanelIterator].Visible = false;
+				this._panelLogIcon[intPanelIterator].Visible = false;
 			}
 			labelStatus1.Text = strInProgress;
 			//*****************Task 1 *************************
@@ -621,7 +621,7 @@ namespace IXVEVO.SR.UI
 			this.buttonCancel.Name = "buttonCancel";
 			this.buttonCancel.Size = new System.Drawing.Size(88, 24);
 			this.buttonCancel.TabIndex = 2;
-			this.buttonCancel.Click += new System.EventHandler(this.button1_Click);
+			this.buttonCancel.Click += new System.EventHandler(this.buttonCancel_Click);
 			// 
 			// buttonOk
 			// 
@@ -720,9 +720,9 @@ namespace IXVEVO.SR.UI
 		/// <summary>
 		/// Cancel ends the whole application, not just this window.
 		/// </summary>
-		private void button1_Click(object sender, System.EventArgs e)
+		private void buttonCancel_Click(object sender, System.EventArgs e)
 		{
-			DebugLog.addErrorEvent("button1_Click()", "s", "Exited");
+			DebugLog.addErrorEvent("buttonCancel_Click()", "s", "Exited");
 			Application.Exit();
 		}
 
@@ -742,11 +742,11 @@ namespace IXVEVO.SR.UI
 					strParPlatformName   = null;
 					return false;
 				}
-				string str_getProductId = ROMCheckAPIs._getProductId;
-				DebugLog.addInformationEvent("System Information", "s", "Product ID:" + str_getProductId);
+				string strProductId = ROMCheckAPIs._getProductId;
+				DebugLog.addInformationEvent("System Information", "s", "Product ID:" + strProductId);
 				// A null, empty or whitespace-only product ID fails validation even on a supported
 				// platform.
-				if(str_getProductId==null || str_getProductId.Trim()=="")
+				if(strProductId==null || strProductId.Trim()=="")
 				{
 					strParPlatformName = null;
 					return false;
@@ -767,14 +767,14 @@ namespace IXVEVO.SR.UI
 		{
 			try
 			{
-				string strPlaform = ROMCheckAPIs.mapProductIdToPlatformName( ROMCheckAPIs._getProductId );
+				string strPlatform = ROMCheckAPIs.mapProductIdToPlatformName( ROMCheckAPIs._getProductId );
 			// Remote runs also pass the list of components skipped while copying; local runs pass
 			// null.
 			if ( UpdateApplication._blnIsRemoteLocation == true )
 			{
-				return ManifestRoutines.checkForUpdate(strPlaform, _strDvdRoot , smoothProgressbar1,(int)70, UpdateApplication._arrrComponentsSkippedWhileCopy);
+				return ManifestRoutines.checkForUpdate(strPlatform, _strDvdRoot , smoothProgressbar1,(int)70, UpdateApplication._arrComponentsSkippedWhileCopy);
 			}
-				return ManifestRoutines.checkForUpdate(strPlaform, _strDvdRoot , smoothProgressbar1,(int)70 , null);
+				return ManifestRoutines.checkForUpdate(strPlatform, _strDvdRoot , smoothProgressbar1,(int)70 , null);
 			}
 			catch(ManifestPlatformNotSupportedException)
 			{
@@ -782,9 +782,9 @@ namespace IXVEVO.SR.UI
 				_blnTask2Failed = true;
 				return false;
 			}
-			catch(Exception objtask2_exec_Exception)
+			catch(Exception e)
 			{
-				DebugLog.addErrorEvent("task2_exec()","s",string.Format("{0}- {1}",objtask2_exec_Exception.GetType().Name,objtask2_exec_Exception.Message));
+				DebugLog.addErrorEvent("task2_exec()","s",string.Format("{0}- {1}",e.GetType().Name,e.Message));
 				_blnTask2Failed = true;
 				return false;
 			}
@@ -849,7 +849,7 @@ namespace IXVEVO.SR.UI
 			{
 				// Drops the last character of _strSrPath before passing it as the /DVDRoot value.
 				// Example: "D:\SR\" becomes "D:\SR".
-				string test = frmStartUp._strSrPath.Remove(frmStartUp._strSrPath.Length-1,1);
+				string strDvdRootArg = frmStartUp._strSrPath.Remove(frmStartUp._strSrPath.Length-1,1);
 
 				// The loaded manifest is released before the installer is started.
 				ManifestRoutines.unloadManifest();
@@ -876,7 +876,7 @@ namespace IXVEVO.SR.UI
                             if (UpdateApplication._blnIsRemoteLocation == true)
 							    _prInstaller.StartInfo.Arguments = string.Format("/z\"{0} /proliant /Log /Remote:{1}\"", _strLocalManifestDirPath, UpdateApplication._strLocalTempDir);
                             else
-                                _prInstaller.StartInfo.Arguments = string.Format("/z\"{0} /proliant /Log /DVDRoot:{1}\"", _strLocalManifestDirPath, test);
+                                _prInstaller.StartInfo.Arguments = string.Format("/z\"{0} /proliant /Log /DVDRoot:{1}\"", _strLocalManifestDirPath, strDvdRootArg);
                         }
 						else
                         {
@@ -887,7 +887,7 @@ namespace IXVEVO.SR.UI
                             }
                             else
                             {
-                                 _prInstaller.StartInfo.Arguments = string.Format("/z\"{0} /proliant /DVDRoot:{1}\"", _strLocalManifestDirPath, test);
+                                 _prInstaller.StartInfo.Arguments = string.Format("/z\"{0} /proliant /DVDRoot:{1}\"", _strLocalManifestDirPath, strDvdRootArg);
                             }
                         }
 					    _prInstaller.StartInfo.FileName = string.Format("{0}\\{1}\\{2}",_strDvdRoot,@"IXVEVO\ServiceRelease","setup.exe");
@@ -904,7 +904,7 @@ namespace IXVEVO.SR.UI
                             if (UpdateApplication._blnIsRemoteLocation == true)
                                 _prInstaller.StartInfo.Arguments = string.Format("/z\"{0} /storageworks /Log /Remote:{1}\"", _strLocalManifestDirPath, UpdateApplication._strLocalTempDir);
                             else
-                                _prInstaller.StartInfo.Arguments = string.Format("/z\"{0} /storageworks /Log /DVDRoot:{1}\"", _strLocalManifestDirPath, test);
+                                _prInstaller.StartInfo.Arguments = string.Format("/z\"{0} /storageworks /Log /DVDRoot:{1}\"", _strLocalManifestDirPath, strDvdRootArg);
                         }
 						else
                         {
@@ -914,7 +914,7 @@ namespace IXVEVO.SR.UI
                             }
                             else
                             {
-                                _prInstaller.StartInfo.Arguments = string.Format("/z\"{0} /storageworks /DVDRoot:{1}\"", _strLocalManifestDirPath, test); 
+                                _prInstaller.StartInfo.Arguments = string.Format("/z\"{0} /storageworks /DVDRoot:{1}\"", _strLocalManifestDirPath, strDvdRootArg); 
                             }
                         }
 						_prInstaller.StartInfo.FileName = string.Format("{0}\\{1}\\{2}",_strDvdRoot,@"IXVEVO\ServiceRelease","setup.exe");

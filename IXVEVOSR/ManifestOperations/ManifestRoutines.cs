@@ -14,7 +14,7 @@ namespace IXVEVO.SR.ManifestOperations
 	public class ManifestRoutines : xmlParser
 	{
 		//static member declarations
-		static bool								_blnMainfestLoaded;
+		static bool								_blnManifestLoaded;
         static string _strRemoteManifestLocation = @"D:\IXVEVO\Update\RemoteManifest.xml";
 		
 		/// <summary>
@@ -32,12 +32,12 @@ namespace IXVEVO.SR.ManifestOperations
 					int loadResult = LoadManifest(_strRemoteManifestLocation);
 					if (loadResult != 1)
 						throw new Exception();
-					_blnMainfestLoaded = true;
+					_blnManifestLoaded = true;
 				}
 				catch(Exception excp)
 				{
 					string strExcp = excp.Message;
-					_blnMainfestLoaded = false;
+					_blnManifestLoaded = false;
 					throw new IXVEVO.SR.Utility.loadManifestException("Location of file: " + _strRemoteManifestLocation);
 				}
 			}
@@ -57,29 +57,29 @@ namespace IXVEVO.SR.ManifestOperations
 				int loadResult = LoadManifest(_strRemoteManifestLocation);
 				if (loadResult != 1)
 					throw new Exception();
-				_blnMainfestLoaded = true;
+				_blnManifestLoaded = true;
 			}
 			catch(Exception)
 			{
-				_blnMainfestLoaded = false;
+				_blnManifestLoaded = false;
                 throw new IXVEVO.SR.Utility.loadManifestException("Location of file: " + _strRemoteManifestLocation);
 			}
 		}
 		
 		/// <summary>
 		/// unloadManifest method clears the xml file and the matadata of it from the memory and sets
-		/// the _blnMainfestLoaded variable to false state.
+		/// the _blnManifestLoaded variable to false state.
 		/// </summary>
 		public static void unloadManifest()
 		{
 			try
 			{
 				UnloadManifest();
-				_blnMainfestLoaded = false;
+				_blnManifestLoaded = false;
 			}
 			catch (Exception)
 			{
-				_blnMainfestLoaded = false;
+				_blnManifestLoaded = false;
 			}
 		}
 		
@@ -89,17 +89,17 @@ namespace IXVEVO.SR.ManifestOperations
 		/// server's platform and mentions the total spaceRequired for the various
 		/// updates.
 		/// </summary>
-		/// <param name="strPatCurPlatform">current server platform.</param>
+		/// <param name="strParCurPlatform">current server platform.</param>
 		/// <param name="strParDvdRoot">local dvd root location on the server.</param>
 		/// <param name="arrParLocations">update share locations of the various 
 		/// update component files</param>
 		/// <returns>long type of number denoting the space required in MB for
 		/// the updates</returns>
-		public static long getSpaceRequired(string strPatCurPlatform, string strParDvdRoot, out ArrayList arrParLocations)
+		public static long getSpaceRequired(string strParCurPlatform, string strParDvdRoot, out ArrayList arrParLocations)
 		{
 			long iSpaceRqd = 0;
 			arrParLocations = new ArrayList();
-			if (!_blnMainfestLoaded)
+			if (!_blnManifestLoaded)
             {
                 loadRemoteManifest();
             }
@@ -124,7 +124,7 @@ namespace IXVEVO.SR.ManifestOperations
 					bool blnSupported = false;
 					for (int i=0; i < iParentChildCount; i++)
 					{
-						if (xmlParser.GetAttribValue("name").Trim() == strPatCurPlatform.Trim())
+						if (xmlParser.GetAttribValue("name").Trim() == strParCurPlatform.Trim())
 						{
 							blnSupported = true;
 							break;
@@ -203,7 +203,7 @@ namespace IXVEVO.SR.ManifestOperations
 											bool blnSupported = false;
 											for (int i=0; i < iParentChildCount; i++)
 											{
-												if (xmlParser.GetAttribValue("name").Trim() == strPatCurPlatform.Trim())
+												if (xmlParser.GetAttribValue("name").Trim() == strParCurPlatform.Trim())
 												{
 													blnSupported = true;
 													break;
@@ -266,7 +266,7 @@ namespace IXVEVO.SR.ManifestOperations
 														bool blnSupported = false;
 														for (int i=0; i < iParentChildCount; i++)
 														{
-															if (xmlParser.GetAttribValue("name").Trim() == strPatCurPlatform.Trim())
+															if (xmlParser.GetAttribValue("name").Trim() == strParCurPlatform.Trim())
 															{
 																blnSupported = true;
 																break;
@@ -398,15 +398,15 @@ namespace IXVEVO.SR.ManifestOperations
 		/// Array may not be null depending on the order component tags.
 		/// </summary>
 		/// <param name="arrInstallInstrs">The reference to the componentInstall[] Array.</param>
-		/// <param name="strPatCurPlatform">contains the server install platform name.</param>
+		/// <param name="strParCurPlatform">contains the server install platform name.</param>
 		/// <param name="strParDvdRoot">contains the locaton of update root directory from 
 		/// where the prerequisite components will be installed.</param>
 		/// <returns>true if all prerequisite components are installed</returns>
-		public static bool checkPrerequisiteComponents(out componentInstall[] arrInstallInstrs, string strPatCurPlatform, string strParDvdRoot)
+		public static bool checkPrerequisiteComponents(out componentInstall[] arrInstallInstrs, string strParCurPlatform, string strParDvdRoot)
 		{
 			bool blnResult = true;
 			arrInstallInstrs = null;
-			if (!_blnMainfestLoaded)
+			if (!_blnManifestLoaded)
             {
                 loadRemoteManifest();
             }
@@ -430,7 +430,7 @@ namespace IXVEVO.SR.ManifestOperations
 						bool blnSupported = false;
 						for (int i=0; i < iParentChildCount; i++)
 						{
-							if (xmlParser.GetAttribValue("name").Trim() == strPatCurPlatform.Trim())
+							if (xmlParser.GetAttribValue("name").Trim() == strParCurPlatform.Trim())
 							{
 								blnSupported = true;
 								break;
@@ -515,7 +515,7 @@ namespace IXVEVO.SR.ManifestOperations
 									bool blnSupported = false;
 									for (int i=0; i < iParentChildCount; i++)
 									{
-										if (xmlParser.GetAttribValue("name").Trim() == strPatCurPlatform.Trim())
+										if (xmlParser.GetAttribValue("name").Trim() == strParCurPlatform.Trim())
 										{
 											blnSupported = true;
 											break;
@@ -525,7 +525,7 @@ namespace IXVEVO.SR.ManifestOperations
 									if (!blnSupported)
 									{
 										if (serverInfo.nasServer._SRLog)
-											IXVEVO.SR.Utility.DebugLog.addInformationEvent("checkPrerequisiteComponents()", IXVEVO.SR.Utility.DebugLog.Categories.Configuration,string.Format(@"Component {0} not supported on {1}", strCurCompNodeString, strPatCurPlatform.Trim()));
+											IXVEVO.SR.Utility.DebugLog.addInformationEvent("checkPrerequisiteComponents()", IXVEVO.SR.Utility.DebugLog.Categories.Configuration,string.Format(@"Component {0} not supported on {1}", strCurCompNodeString, strParCurPlatform.Trim()));
 										xmlParser.RestoreSavedPos(iCompPos);
 										if (xmlParser.MoveToNextTag() == "Not found")
 											break;
@@ -788,7 +788,7 @@ namespace IXVEVO.SR.ManifestOperations
         /// updates that are already installed are disabled and other once are selected for
         /// install.
         /// </summary>
-        /// <param name="strPatCurPlatform">contains the server install platform name.</param>
+        /// <param name="strParCurPlatform">contains the server install platform name.</param>
         /// <param name="strParDvdRoot">locaton of update root directory from where the prerequisite 
         /// components will be installed.</param>
         /// <param name="progressBarParMain">SmoothProgressBar1 type reference to the main progress bar
@@ -797,13 +797,13 @@ namespace IXVEVO.SR.ManifestOperations
         /// <param name="arrParComponentsSkippedWhileCopy">contains the list of load optimized updates 
         /// that were not copied to the local share when the update share was located on a remote server.</param>
         /// <returns>true on sucess else false</returns>
-		public static bool checkForUpdate(string strPatCurPlatform, string strParDvdRoot,					//input parameters
+		public static bool checkForUpdate(string strParCurPlatform, string strParDvdRoot,					//input parameters
 									SmoothProgressBar1 progressBarParMain, 
 										int intParTotalProgressRange, ArrayList arrParComponentsSkippedWhileCopy)			//output parameters
 		{
 			bool blnUpgradesAvailable = false;
 			// only run this if we haven't already loaded the manifest.
-			if (!_blnMainfestLoaded)
+			if (!_blnManifestLoaded)
             {
                 loadRemoteManifest();
             }
@@ -826,7 +826,7 @@ namespace IXVEVO.SR.ManifestOperations
 				bool blnSupported = false;
 				for (int i=0; i < iParentChildCount; i++)
 				{
-					if (xmlParser.GetAttribValue("name").Trim() == strPatCurPlatform.Trim())
+					if (xmlParser.GetAttribValue("name").Trim() == strParCurPlatform.Trim())
 					{
 						blnSupported = true;
 						break;
@@ -944,7 +944,7 @@ namespace IXVEVO.SR.ManifestOperations
 								bool blnSupported = false;
 								for (int i=0; i < iParentChildCount; i++)
 								{
-									if (xmlParser.GetAttribValue("name").Trim() == strPatCurPlatform.Trim())
+									if (xmlParser.GetAttribValue("name").Trim() == strParCurPlatform.Trim())
 									{
 										blnSupported = true;
 										break;
@@ -954,7 +954,7 @@ namespace IXVEVO.SR.ManifestOperations
 								if (!blnSupported)
 								{
 									if (serverInfo.nasServer._SRLog)
-										IXVEVO.SR.Utility.DebugLog.addWarningEvent("ManifestOps checkForUpdates", IXVEVO.SR.Utility.DebugLog.Categories.Configuration,string.Format("'component_supported_platforms' tag - '{0}' component tag - is not supported on {1} server.", strCurCompNodeString, strPatCurPlatform.Trim()));
+										IXVEVO.SR.Utility.DebugLog.addWarningEvent("ManifestOps checkForUpdates", IXVEVO.SR.Utility.DebugLog.Categories.Configuration,string.Format("'component_supported_platforms' tag - '{0}' component tag - is not supported on {1} server.", strCurCompNodeString, strParCurPlatform.Trim()));
 									xmlParser.RestoreSavedPos(iComponentPos);
 									xmlParser.RemoveTag();
 									strCurCompNodeString = xmlParser.GetAttribValue("name");
@@ -1005,7 +1005,7 @@ namespace IXVEVO.SR.ManifestOperations
 										bool blnSupported = false;
 										for (int i=0; i < iParentChildCount; i++)
 										{
-											if (xmlParser.GetAttribValue("name").Trim() == strPatCurPlatform.Trim())
+											if (xmlParser.GetAttribValue("name").Trim() == strParCurPlatform.Trim())
 											{
 												blnSupported = true;
 												break;
@@ -1015,7 +1015,7 @@ namespace IXVEVO.SR.ManifestOperations
 										if (!blnSupported)
 										{
 											if (serverInfo.nasServer._SRLog)
-												IXVEVO.SR.Utility.DebugLog.addWarningEvent("ManifestOps checkForUpdates", IXVEVO.SR.Utility.DebugLog.Categories.Configuration,string.Format("'component_install_platforms' tag in 'component_install' tag  - '{0}' component tag - is not supported on {1} server - Deleting the component_install tag.", strCurCompNodeString, strPatCurPlatform.Trim()));
+												IXVEVO.SR.Utility.DebugLog.addWarningEvent("ManifestOps checkForUpdates", IXVEVO.SR.Utility.DebugLog.Categories.Configuration,string.Format("'component_install_platforms' tag in 'component_install' tag  - '{0}' component tag - is not supported on {1} server - Deleting the component_install tag.", strCurCompNodeString, strParCurPlatform.Trim()));
 											xmlParser.RestoreSavedPos(iCompInstallPos);
 											xmlParser.RemoveTag();
 											continue;

@@ -95,7 +95,7 @@ namespace IXVEVO.SR.serverInfo{
 		/// </summary>
 		public static void displayR1()
 		{
-			int intCount1 = 0; 
+			int intCount = 0; 
 
 			try
 			{
@@ -110,14 +110,14 @@ namespace IXVEVO.SR.serverInfo{
 				// The array is rebuilt on every call, so rows from an earlier call never survive.
 				_objData = new _dataEntry[_intDataElems];
 
-				for(intCount1=0;intCount1<_intDataElems;intCount1++)
-					_objData[intCount1] = new _dataEntry();
+				for(intCount=0;intCount<_intDataElems;intCount++)
+					_objData[intCount] = new _dataEntry();
 				// The bound 8 assumes _intDataElems is 9; lowering it would index past the array.
-				for(intCount1=0;intCount1<=8;intCount1++)
+				for(intCount=0;intCount<=8;intCount++)
 				{
-					_objData[intCount1].strKey  ="";
-					_objData[intCount1].strData ="";
-					_objData[intCount1].strDefaultKey ="";
+					_objData[intCount].strKey  ="";
+					_objData[intCount].strData ="";
+					_objData[intCount].strDefaultKey ="";
 				}
 			
 				_objData[0].strDefaultKey = localizedStrings._str_HP_NAS_Server;  
@@ -338,7 +338,7 @@ namespace IXVEVO.SR.serverInfo{
 		/// </summary>
 		public static void displayR2()
 		{
-			int intCount1 = 0; 
+			int intCount = 0; 
 			
 			try{
 				
@@ -352,14 +352,14 @@ namespace IXVEVO.SR.serverInfo{
 				}
 				_objData = new _dataEntry[_intDataElems];
 			
-				for(intCount1=0;intCount1<_intDataElems;intCount1++)
-					_objData[intCount1] = new _dataEntry();
+				for(intCount=0;intCount<_intDataElems;intCount++)
+					_objData[intCount] = new _dataEntry();
 				// Like displayR1, this assumes at least 9 elements.
-				for(intCount1=0;intCount1<=8;intCount1++)
+				for(intCount=0;intCount<=8;intCount++)
 				{
-					_objData[intCount1].strKey  ="";
-					_objData[intCount1].strData ="";
-					_objData[intCount1].strDefaultKey ="";
+					_objData[intCount].strKey  ="";
+					_objData[intCount].strData ="";
+					_objData[intCount].strDefaultKey ="";
 				}
 			
 				_objData[0].strDefaultKey = localizedStrings._str_HP_NAS_Server;  
@@ -479,8 +479,8 @@ namespace IXVEVO.SR.serverInfo{
 						try
 						{
 							string strTmp  = Library.regRead("SR", _strNasRegKey);
-							string[] temperror  = strTmp.Split(new char[]{':'},2);
-							_objData[3].strData = temperror[1].Trim();
+							string[] temp  = strTmp.Split(new char[]{':'},2);
+							_objData[3].strData = temp[1].Trim();
 							DebugLog.addInformationEvent("System Information:","s","Service Release Version:"+_objData[3].strData.ToString());
 						}
 						catch(Exception )

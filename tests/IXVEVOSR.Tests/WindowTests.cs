@@ -44,7 +44,7 @@ namespace IXVEVOSR.Tests
             Assert.True(passed && !failed);
             Assert.Equal("a", File.ReadAllText(Path.Combine(to, "sub", "a.msi")));
             Assert.Equal(300, Directory.GetFiles(Path.Combine(to, "many")).Length);
-            Assert.Equal(new object[] { Host.WindowsPath(Path.Combine(to, "gone.msi")) }, UpdateApplication._arrrComponentsSkippedWhileCopy.ToArray());
+            Assert.Equal(new object[] { Host.WindowsPath(Path.Combine(to, "gone.msi")) }, UpdateApplication._arrComponentsSkippedWhileCopy.ToArray());
         }
 
         [Fact]
@@ -62,7 +62,7 @@ namespace IXVEVOSR.Tests
             copying.startCopy();
             Assert.True(failed && !passed);
             Assert.False(File.Exists(Path.Combine(to, "a.msi")));
-            Assert.Empty(UpdateApplication._arrrComponentsSkippedWhileCopy);
+            Assert.Empty(UpdateApplication._arrComponentsSkippedWhileCopy);
             failed = false;
             copying = new frmCopying(new[] {
                 new copyInstr(Host.WindowsPath(Path.Combine(from, "a.msi")), Host.WindowsPath(Path.Combine(to, "a.msi"))),
