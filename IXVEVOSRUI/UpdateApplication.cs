@@ -471,7 +471,7 @@ namespace IXVEVO.SR.UI
 
 			try
 			{
-				ManifestRoutines.strRemoteManifestLocation = frmStartUp._strSrPath + "IXVEVO" + @"\" + "Update" + @"\" + "RemoteManifest.xml";;
+				ManifestRoutines.strRemoteManifestLocation = frmStartUp._strSrPath + Library._strRelativeManifestPath + @"\" + Library._strRemoteManifestFileName;
 			}
 			catch (IXVEVO.SR.Utility.loadManifestException mOpErr)
 			{

@@ -113,7 +113,7 @@ namespace IXVEVO.SR.UI
                 }
                 else
                 {
-                    lblKey[i].Size = new System.Drawing.Size(220, _intLblKeyHeight);
+                    lblKey[i].Size = new System.Drawing.Size(_intLblKeyWidth, _intLblKeyHeight);
                 }
 
                 lblKey[i].Name = String.Concat("labelKey", (i + 1).ToString());
@@ -137,7 +137,7 @@ namespace IXVEVO.SR.UI
 
                     //define the location, size, and the name of the labels
                     lblData[i].Location = new System.Drawing.Point(_intLblDataLocationX, _intLblDataLocationY + (_intLblDataLocationYIncrement * i));
-                    lblData[i].Size = new System.Drawing.Size(220, _intLblDataHeight);
+                    lblData[i].Size = new System.Drawing.Size(_intLblDataWidth, _intLblDataHeight);
                     lblData[i].Name = String.Concat("labelData", (i + 1).ToString());
                     lblData[i].Font = new System.Drawing.Font("Arial", (float)9.75, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((System.Byte)(0)));
 

@@ -123,7 +123,7 @@ namespace IXVEVO.SR.UI
 			buttonOk.Text = localizedStrings._str_Ok;
 			labelLogHeader.Text = localizedStrings._str_Log;
 			//title
-			this.Text = localizedStrings._str_HP_Service_Release_CAPTION;;
+			this.Text = localizedStrings._str_HP_Service_Release_CAPTION;
 			labelOverallStatus.Text = string.Format("{0}... {1}%",_strOverallProgress,0);
 			labelStatus1.Text = strPendingString;
 			labelStatus1.ForeColor = System.Drawing.Color.Gray;
@@ -830,7 +830,7 @@ namespace IXVEVO.SR.UI
 					}
 				}
 				// SaveManifest returns nonzero on success; zero is reported as a failure.
-				return (xmlParser.SaveManifest(string.Format("{0}\\{1}",_strLocalManifestDirPath,"LocalManifest.xml"))!=0)?true:false;
+				return (xmlParser.SaveManifest(string.Format("{0}\\{1}",_strLocalManifestDirPath,Library._strLocalManifestFileName))!=0)?true:false;
 			}
 			catch(Exception saveManifestException)
 			{
@@ -864,7 +864,7 @@ namespace IXVEVO.SR.UI
 					// Exited is raised on the thread of the message window, which lasts as long as
 					// the program: Application.Exit belongs there.
 					_prInstaller.SynchronizingObject = UpdateApplication._objFrmMsg;
-					_prInstaller.StartInfo.WorkingDirectory = string.Format("{0}\\{1}",_strDvdRoot,@"IXVEVO\ServiceRelease");
+					_prInstaller.StartInfo.WorkingDirectory = string.Format("{0}\\{1}",_strDvdRoot,Library._strInstallerDirPath);
 					// The rebranded check only picks the platform switch passed to setup.exe.
 					// _SRLog adds /Log. Remote runs pass the local temp directory with /Remote;
 					// otherwise the source root is passed with /DVDRoot. All options sit inside
@@ -890,7 +890,7 @@ namespace IXVEVO.SR.UI
                                  _prInstaller.StartInfo.Arguments = string.Format("/z\"{0} /proliant /DVDRoot:{1}\"", _strLocalManifestDirPath, strDvdRootArg);
                             }
                         }
-					    _prInstaller.StartInfo.FileName = string.Format("{0}\\{1}\\{2}",_strDvdRoot,@"IXVEVO\ServiceRelease","setup.exe");
+					    _prInstaller.StartInfo.FileName = string.Format("{0}\\{1}\\{2}",_strDvdRoot,Library._strInstallerDirPath,Library._strInstallerFileName);
 					    // Exited is raised only when EnableRaisingEvents is true. Its handler ends
 					    // the application, so this tool's lifetime follows the installer's.
 					    _prInstaller.EnableRaisingEvents = true;
@@ -917,7 +917,7 @@ namespace IXVEVO.SR.UI
                                 _prInstaller.StartInfo.Arguments = string.Format("/z\"{0} /storageworks /DVDRoot:{1}\"", _strLocalManifestDirPath, strDvdRootArg); 
                             }
                         }
-						_prInstaller.StartInfo.FileName = string.Format("{0}\\{1}\\{2}",_strDvdRoot,@"IXVEVO\ServiceRelease","setup.exe");
+						_prInstaller.StartInfo.FileName = string.Format("{0}\\{1}\\{2}",_strDvdRoot,Library._strInstallerDirPath,Library._strInstallerFileName);
 						_prInstaller.EnableRaisingEvents = true;
 						_prInstaller.Exited += new EventHandler(prInstaller_Exited);
 						_prInstaller.Start();

@@ -226,11 +226,11 @@ namespace IXVEVO.SR.Utility
                     // turns that into null as well.
                     if( ROMCheckAPIs._isRebrandedPlatform )
                     {
-                    return (Library.regRead("IXVEVO Service Release UpdateApp", Library._strRebrandedPlatformRegSubKey)).ToString();
+                    return (Library.regRead(Library._strUpdateApplicationRegString, Library._strRebrandedPlatformRegSubKey)).ToString();
                     }
                     // Platforms that are not rebranded read the same value name under a second
                     // registry key.
-                    return (Library.regRead("IXVEVO Service Release UpdateApp", Library._strNonRebrandedPlatformRegSubKey)).ToString();
+                    return (Library.regRead(Library._strUpdateApplicationRegString, Library._strNonRebrandedPlatformRegSubKey)).ToString();
                 }
                 catch (Exception)
                 {

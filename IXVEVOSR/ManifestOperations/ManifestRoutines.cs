@@ -757,12 +757,12 @@ namespace IXVEVO.SR.ManifestOperations
                 //if it has 'comoponent_description' get into the 'component_description' tag
                 xmlParser.GetIntoTag();
                 //get the description based on the OS language
-                if (Thread.CurrentThread.CurrentUICulture.Name == "en-US")
+                if (Thread.CurrentThread.CurrentUICulture.Name == Library._strEnCultureString)
                 {
                     if (xmlParser.FindTag("EN") == "EN")
                         strCompInstlDesc = xmlParser.GetTagData();
                 }
-                else if(Thread.CurrentThread.CurrentUICulture.Name == "ja-JP")
+                else if(Thread.CurrentThread.CurrentUICulture.Name == Library._strJpCultureString)
                 {
                     if(xmlParser.FindTag("JP") == "JP")
                         strCompInstlDesc = xmlParser.GetTagData();

@@ -199,7 +199,7 @@ namespace IXVEVO.SR.serverInfo{
 					string strTmp  = Library.regRead("SWNWebUI", _strNasRegKey);
 					// The split is limited to two parts, so colons in the version text stay in the
 					// data.
-					string[] temp  = strTmp.Split(new char[]{':'},2);;
+					string[] temp  = strTmp.Split(new char[]{':'},2);
 					_objData[2].strKey  = temp[0].Trim();
 					_objData[2].strData = temp[1].Trim();
 					DebugLog.addInformationEvent("System Information","s", "WebUI Version:"+_objData[2].strData.ToString());
@@ -223,10 +223,10 @@ namespace IXVEVO.SR.serverInfo{
 
 					try
 					{
-						_objData[4].strData = "v" + Library.regRead("Current_Release", @"HKEY_LOCAL_MACHINE\SOFTWARE\Microsoft\Services For Unix");
+						_objData[4].strData = "v" + Library.regRead("Current_Release", Library._strSfuRegSubKey);
 						DebugLog.addInformationEvent("System Information","s", "NFS Version:"+_objData[4].strData.ToString());
 					}
-					catch(Exception ) {DebugLog.addErrorEvent("serverInfo - Init()", "s", string.Format("Coudn't get Current_Release regisrty string at {0}", @"HKEY_LOCAL_MACHINE\SOFTWARE\Microsoft\Services For Unix"));}
+					catch(Exception ) {DebugLog.addErrorEvent("serverInfo - Init()", "s", string.Format("Coudn't get Current_Release regisrty string at {0}", Library._strSfuRegSubKey));}
 				
 					_objData[5].strKey = "";
 					{
@@ -419,7 +419,7 @@ namespace IXVEVO.SR.serverInfo{
 					string[] temp = Library.regRead("NAS", _strNasRegKey ).Split(' ');
 					// Moves word 1 after words 2 and 3, for example "A B C D E" gives "A C D B E".
 					string strVer = temp[0] + " " + temp[2] + " " + temp[3] + " " + temp[1] + " " + temp[4];
-					string strOSType = Library.regRead("Edition","HKEY_LOCAL_MACHINE\\SOFTWARE\\Microsoft\\ServerAppliance");
+					string strOSType = Library.regRead("Edition",Library._strServerTypeRegString);
 					// The ServerAppliance Edition codes 1, 2 and 3 map to edition names; any other
 					// value is shown unchanged.
 					if(strOSType == "1")
@@ -439,7 +439,7 @@ namespace IXVEVO.SR.serverInfo{
 				}
 				else
 				{
-					string strOSType = Library.regRead("Edition","HKEY_LOCAL_MACHINE\\SOFTWARE\\Microsoft\\ServerAppliance");
+					string strOSType = Library.regRead("Edition",Library._strServerTypeRegString);
 					if(strOSType == "1")
 					{
 						strOSType = "Workgroup Edition";
@@ -464,7 +464,7 @@ namespace IXVEVO.SR.serverInfo{
 				{
 					try
 					{
-						string strTmp  = Library.regRead("Type", "HKEY_LOCAL_MACHINE\\SOFTWARE\\Microsoft\\MMC\\SnapIns\\FX:{bf1b0832-e1d8-11d9-8bde-f66bad1e3f3a}");
+						string strTmp  = Library.regRead("Type", Library._strMMCRegString);
 						// The snap-in Type string is split on commas into at most 4 parts. The
 						// third part must hold "name=value", and the value is shown with a "v"
 						// prefix. A different layout throws, and the row stays empty.
@@ -494,7 +494,7 @@ namespace IXVEVO.SR.serverInfo{
 							_objData[4].strData = "";					
 						}
 							
-						catch(Exception ) {DebugLog.addErrorEvent("serverInfo - Init()", "s", string.Format("Coudn't get NasUpdater Version Information at {0}", @"HKEY_LOCAL_MACHINE\SOFTWARE\Microsoft\Services For Unix"));}
+						catch(Exception ) {DebugLog.addErrorEvent("serverInfo - Init()", "s", string.Format("Coudn't get NasUpdater Version Information at {0}", Library._strSfuRegSubKey));}
 				
 						_objData[5].strKey = "";
 						{
