@@ -147,8 +147,8 @@ namespace IXVEVO.SR.UI
 							// initialize  static classes to enable logging
 							if (_SRLog)
 							{
-								nasServer ns = new nasServer(true);
-								localizedStrings l = new localizedStrings(true);
+								new nasServer(true);
+								new localizedStrings(true);
 							}
 
 						}

@@ -67,7 +67,6 @@ namespace IXVEVO.SR.UI
         /// <summary>
         /// Required designer variable.
         /// </summary>
-		private IXVEVO.SR.Utility.SmoothProgressBar1 progressBarCopy1;
 		private IXVEVO.SR.Utility.SmoothProgressBar1 progressBarCopy;
 		private System.ComponentModel.Container components = null;
 		/// <summary>
@@ -80,9 +79,6 @@ namespace IXVEVO.SR.UI
 			_funcPassed=funcParPass;
 			_funcFailed=funcParFailed;
 			InitializeComponent();
-			// progressBarCopy1 is an alias of the designer bar, and all progress code goes through
-			// it.
-			progressBarCopy1=progressBarCopy;
 			this.Text =localizedStrings._str_HP_Service_Release_CAPTION;
 			
 			_arrCopyFiles=arrParCopyFiles;
@@ -210,8 +206,8 @@ namespace IXVEVO.SR.UI
 					{
 						DebugLog.addErrorEvent("cleanUp()","s","Could not Delete");
 					}
-					if (progressBarCopy1.Value!=progressBarCopy1.Minimum)
-						progressBarCopy1.Value-=progressBarCopy1.Step;
+					if (progressBarCopy.Value!=progressBarCopy.Minimum)
+						progressBarCopy.Value-=progressBarCopy.Step;
 				}
 				
 				// Clearing the flag before Close keeps the Closing handler from aborting and
@@ -243,19 +239,14 @@ namespace IXVEVO.SR.UI
 				labelCopying.Text=localizedStrings._str_Copying;
 
 				int intNumFilesToCopy = _arrCopyFiles.Length;
-				int iTotalTicks = intNumFilesToCopy;
 				// Ten units per entry: with 3 entries Maximum is 30 and each PerformStep adds 10,
 				// so the bar fills after the last entry, whether it is a file or a folder.
-				progressBarCopy1.Maximum =iTotalTicks*10;
-				progressBarCopy1.Minimum=0;
-				progressBarCopy1.Step=10;
-				progressBarCopy1.Show();
+				progressBarCopy.Maximum =intNumFilesToCopy*10;
+				progressBarCopy.Minimum=0;
+				progressBarCopy.Step=10;
+				progressBarCopy.Show();
 				labelCopying.Update();
 				labelCopying.Invalidate();
-
-				//keeps track of the number of files or components copied
-				//used to update the _arrFilesCopiedPath array so that file can be deleted if need be
-				int iCompCounter=0;
 
 				DebugLog.addInformationEvent("Source Directory","s","Source Directory:"+UpdateApplication._strLocalTempDir);
 				labelFileName.Text = UpdateApplication._strLocalTempDir;
@@ -288,7 +279,6 @@ namespace IXVEVO.SR.UI
 							// only after the copy succeeds.
 							File.Copy(objSingleSourceDest._strSource,objSingleSourceDest._strDestination,true);
 							_arrFilesCopiedPath.Add(objSingleSourceDest._strDestination);
-							iCompCounter++;
 						}
 						//Source is a directory
 						else if (Directory.Exists(objSingleSourceDest._strSource))
@@ -297,7 +287,6 @@ namespace IXVEVO.SR.UI
 							// files deep inside copied subfolders.
 							string[] strArrSourceCopied=copyDir(objSingleSourceDest._strSource,objSingleSourceDest._strDestination);
 							_arrFilesCopiedPath.AddRange(strArrSourceCopied);
-							iCompCounter+=strArrSourceCopied.Length;
 						}
 						//source is neither directory nor file
 						else
@@ -391,9 +380,9 @@ namespace IXVEVO.SR.UI
 
 					// Reached for copied and skipped entries alike, so the bar always advances one
 					// step per entry.
-					progressBarCopy1.PerformStep();
+					progressBarCopy.PerformStep();
 
-					progressBarCopy1.Invalidate();
+					progressBarCopy.Invalidate();
 					this.Update();
 					this.Invalidate();
 				}

@@ -199,7 +199,7 @@ namespace IXVEVO.SR.UI
 		{
 			// cast the object sent in the parameter to 
 			// a Button object, then retrieve the text from the button
-			_strClickedText = ((Button)sender).Text.ToString();
+			_strClickedText = ((Button)sender).Text;
 			// close the form after retrieving the button's Text.
 			this.Close();
 		}

@@ -120,11 +120,11 @@ namespace IXVEVO.SR.UI
                 if (i == 0)
                 {
                     //hardware type should be bold.
-                    lblKey[i].Font = new System.Drawing.Font("Arial", (float)9.75, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((System.Byte)(0)));
+                    lblKey[i].Font = new System.Drawing.Font("Arial", 9.75F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((System.Byte)(0)));
                 }
                 else
                 {
-                    lblKey[i].Font = new System.Drawing.Font("Arial", (float)9.75, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((System.Byte)(0)));
+                    lblKey[i].Font = new System.Drawing.Font("Arial", 9.75F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((System.Byte)(0)));
                 }
 
                 //add the labels to the groupBoxServerInfo control on the form
@@ -139,7 +139,7 @@ namespace IXVEVO.SR.UI
                     lblData[i].Location = new System.Drawing.Point(_intLblDataLocationX, _intLblDataLocationY + (_intLblDataLocationYIncrement * i));
                     lblData[i].Size = new System.Drawing.Size(_intLblDataWidth, _intLblDataHeight);
                     lblData[i].Name = String.Concat("labelData", (i + 1).ToString());
-                    lblData[i].Font = new System.Drawing.Font("Arial", (float)9.75, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((System.Byte)(0)));
+                    lblData[i].Font = new System.Drawing.Font("Arial", 9.75F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((System.Byte)(0)));
 
                     //add the labels to the groupBoxServerInfo control on the form
                     this.groupBoxServerInfo.Controls.Add(lblData[i]);
@@ -150,7 +150,7 @@ namespace IXVEVO.SR.UI
         /// <summary>
         /// Opens with the default browse folder.
         /// </summary>
-        public frmStartUp() : this((string)null)
+        public frmStartUp() : this(null)
         {
             
         }
@@ -417,7 +417,7 @@ namespace IXVEVO.SR.UI
             // dialog is cancelled.
             this.objSrBrowse.SelectedPath = textSRPath.Text;
             this.objSrBrowse.ShowDialog();
-            this.textSRPath.Text = this.objSrBrowse.SelectedPath.ToString();
+            this.textSRPath.Text = this.objSrBrowse.SelectedPath;
         }
         public void buttonCheckUpdates_Click(object sender, EventArgs e)
         {

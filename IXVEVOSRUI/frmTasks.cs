@@ -772,9 +772,9 @@ namespace IXVEVO.SR.UI
 			// null.
 			if ( UpdateApplication._blnIsRemoteLocation == true )
 			{
-				return ManifestRoutines.checkForUpdate(strPlatform, _strDvdRoot , smoothProgressbar1,(int)70, UpdateApplication._arrComponentsSkippedWhileCopy);
+				return ManifestRoutines.checkForUpdate(strPlatform, _strDvdRoot , smoothProgressbar1,70, UpdateApplication._arrComponentsSkippedWhileCopy);
 			}
-				return ManifestRoutines.checkForUpdate(strPlatform, _strDvdRoot , smoothProgressbar1,(int)70 , null);
+				return ManifestRoutines.checkForUpdate(strPlatform, _strDvdRoot , smoothProgressbar1,70 , null);
 			}
 			catch(ManifestPlatformNotSupportedException)
 			{
@@ -830,7 +830,7 @@ namespace IXVEVO.SR.UI
 					}
 				}
 				// SaveManifest returns nonzero on success; zero is reported as a failure.
-				return (xmlParser.SaveManifest(string.Format("{0}\\{1}",_strLocalManifestDirPath,Library._strLocalManifestFileName))!=0)?true:false;
+				return xmlParser.SaveManifest(string.Format("{0}\\{1}",_strLocalManifestDirPath,Library._strLocalManifestFileName))!=0;
 			}
 			catch(Exception saveManifestException)
 			{

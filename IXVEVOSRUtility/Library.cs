@@ -53,8 +53,7 @@ namespace IXVEVO.SR.Utility
                 // The value name is upper-cased before lookup. Registry value names are
                 // case-insensitive, so this still matches. A missing value makes GetValue return
                 // null, and the resulting failure is rethrown as LibraryException.
-                string strKeyValue = rkSubKey.GetValue(strParKeyName.ToUpper()).ToString();
-                return strKeyValue;
+                return rkSubKey.GetValue(strParKeyName.ToUpper()).ToString();
             }
             catch (Exception)
             {
@@ -183,7 +182,6 @@ namespace IXVEVO.SR.Utility
                 manageClass = new ManagementClass("Win32_Volume");
                 foreach (ManagementObject mngmntObjVolume in manageClass.GetInstances())
                 {
-                    mngmntObjVolume.GetPropertyValue("FreeSpace");
                     if (mngmntObjVolume.GetPropertyValue("FreeSpace") != null)
                     {
                         string strFreeSpace = mngmntObjVolume.GetPropertyValue("FreeSpace").ToString();

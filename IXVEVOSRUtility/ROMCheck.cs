@@ -226,17 +226,16 @@ namespace IXVEVO.SR.Utility
                     // turns that into null as well.
                     if( ROMCheckAPIs._isRebrandedPlatform )
                     {
-                    return (Library.regRead(Library._strUpdateApplicationRegString, Library._strRebrandedPlatformRegSubKey)).ToString();
+                    return Library.regRead(Library._strUpdateApplicationRegString, Library._strRebrandedPlatformRegSubKey);
                     }
                     // Platforms that are not rebranded read the same value name under a second
                     // registry key.
-                    return (Library.regRead(Library._strUpdateApplicationRegString, Library._strNonRebrandedPlatformRegSubKey)).ToString();
+                    return Library.regRead(Library._strUpdateApplicationRegString, Library._strNonRebrandedPlatformRegSubKey);
                 }
                 catch (Exception)
                 {
-                    // Any failure yields null rather than an exception. This includes a null
-                    // result from regRead, whose ToString call then throws, so callers must test
-                    // the result for null.
+                    // Any failure yields null rather than an exception, so callers must test the
+                    // result for null.
                     return null;
                 }
             }
@@ -257,14 +256,10 @@ namespace IXVEVO.SR.Utility
                 if (retVal != EROMCheckReturnConstants.RC_OK)
                     throwException(retVal, "_getVersionOfDll");
 
-                String strReturnValue; 
-                strReturnValue = new string(version);
                 // Keeps the text before the first NUL. For a buffer holding "1.2" followed by
                 // zeros, Split yields "1.2" plus a run of empty strings, and element 0 is "1.2".
                 // If all 255 slots are filled with no NUL, the whole buffer is returned.
-                strReturnValue = strReturnValue.Split('\0')[0];
-
-                return strReturnValue;
+                return new string(version).Split('\0')[0];
             }
         }
 
@@ -283,11 +278,7 @@ namespace IXVEVO.SR.Utility
                 if (retVal != EROMCheckReturnConstants.RC_OK)
                     throwException(retVal, "_getPlatformName");
 
-                String strReturnValue; 
-                strReturnValue = new string(name);
-                strReturnValue = strReturnValue.Split('\0')[0];
-
-                return strReturnValue;
+                return new string(name).Split('\0')[0];
             }
         }
 
@@ -306,11 +297,7 @@ namespace IXVEVO.SR.Utility
                 if (retVal != EROMCheckReturnConstants.RC_OK)
                     throwException(retVal, "_getProductId");
 
-                String strReturnValue; 
-                strReturnValue = new string(value);
-                strReturnValue = strReturnValue.Split('\0')[0];
-
-                return strReturnValue;
+                return new string(value).Split('\0')[0];
             }
         }
 

@@ -34,9 +34,8 @@ namespace IXVEVO.SR.ManifestOperations
 						throw new Exception();
 					_blnManifestLoaded = true;
 				}
-				catch(Exception excp)
+				catch(Exception)
 				{
-					string strExcp = excp.Message;
 					_blnManifestLoaded = false;
 					throw new IXVEVO.SR.Utility.loadManifestException("Location of file: " + _strRemoteManifestLocation);
 				}
@@ -708,7 +707,6 @@ namespace IXVEVO.SR.ManifestOperations
 		/// <returns>configInstall type reference to an instance containing the installation instructions</returns>
 		private static componentInstall setInstallInstrArr(string strParCurNodeString)
 		{
-			string strCompNameString = "";
 			string strCompInstlCmd = "setup.exe";
 			int iCompSpaceRqd = 0;
 			bool blnCompCheckReboot = false;
@@ -716,17 +714,14 @@ namespace IXVEVO.SR.ManifestOperations
 			string strCompInstlLoc = "";
             string strCompInstlDesc = "";
 
-			strCompNameString = xmlParser.GetTagName();
 			if(xmlParser.FindTag("component_install_command") == "component_install_command")
 			{
 				strCompInstlCmd = xmlParser.GetTagData();
 			}
-			strCompNameString = xmlParser.GetTagName();
 			if(xmlParser.FindTag("component_install_options") == "component_install_options")
 			{
 				blnCompCheckReboot = ((xmlParser.GetAttribValue("reboot") == "yes") ? true: false);
 			}
-			strCompNameString = xmlParser.GetTagName();
 			if(xmlParser.FindTag("component_install_spacereqd") == "component_install_spacereqd")
 			{
 				try
@@ -740,7 +735,6 @@ namespace IXVEVO.SR.ManifestOperations
 					iCompSpaceRqd = Int32.MaxValue;
 				}
 			}
-			strCompNameString = xmlParser.GetTagName();
 			if(xmlParser.FindTag("component_install_command_params") == "component_install_command_params")
 			{
 				strCompInstlParams = xmlParser.GetTagData();
@@ -1164,7 +1158,7 @@ namespace IXVEVO.SR.ManifestOperations
 												catch (Exception excp)
 												{
 													if (serverInfo.nasServer._SRLog)
-														IXVEVO.SR.Utility.DebugLog.addInformationEvent("ManifestOps checkForUpdates", IXVEVO.SR.Utility.DebugLog.Categories.Configuration,string.Format("Unknow error while reading '{0}' component {1} - {2}", strCurCompNodeString, excp.GetType().Name.ToString(), excp.Message));
+														IXVEVO.SR.Utility.DebugLog.addInformationEvent("ManifestOps checkForUpdates", IXVEVO.SR.Utility.DebugLog.Categories.Configuration,string.Format("Unknow error while reading '{0}' component {1} - {2}", strCurCompNodeString, excp.GetType().Name, excp.Message));
 												}
 												break;
 											case "script" :
@@ -1227,7 +1221,7 @@ namespace IXVEVO.SR.ManifestOperations
 												catch (Exception excp)
 												{
 													if (serverInfo.nasServer._SRLog)
-														IXVEVO.SR.Utility.DebugLog.addInformationEvent("ManifestOps checkForUpdates", IXVEVO.SR.Utility.DebugLog.Categories.Configuration,string.Format("Unknow error while reading '{0}' component {1} - {2}", strCurCompNodeString, excp.GetType().Name.ToString(), excp.Message));
+														IXVEVO.SR.Utility.DebugLog.addInformationEvent("ManifestOps checkForUpdates", IXVEVO.SR.Utility.DebugLog.Categories.Configuration,string.Format("Unknow error while reading '{0}' component {1} - {2}", strCurCompNodeString, excp.GetType().Name, excp.Message));
 												}
 												break;
 											default :

@@ -38,7 +38,6 @@ namespace IXVEVO.SR.serverInfo{
 			public string strDefaultKey;
 			public _dataEntry()
 			{
-				return;
 			}
 			/// <summary>
 			/// Trims every argument, so none of them may be null.
@@ -139,7 +138,7 @@ namespace IXVEVO.SR.serverInfo{
 			{
 				_objData[0].strKey =  Library.regRead("Base", _strNasRegKey ) + " " + Library.regRead("Build", _strNasRegKey );
 				DebugLog.addInformationEvent("","s","=================================SR6.2 Log Information====================================" );
-				DebugLog.addInformationEvent("System Information","s",_objData[0].strKey.ToString());
+				DebugLog.addInformationEvent("System Information","s",_objData[0].strKey);
 
 
 			}
@@ -187,7 +186,7 @@ namespace IXVEVO.SR.serverInfo{
 					strCSDVer  = temp[1].Trim() + " " + strCSDVersion + ";";
 					_objData[1].strKey = temp[0].Trim();  
 					_objData[1].strData  = strCSDVer;
-					DebugLog.addInformationEvent("System Information", "s", _objData[1].strData.ToString());
+					DebugLog.addInformationEvent("System Information", "s", _objData[1].strData);
 				}
 							
 			}
@@ -202,7 +201,7 @@ namespace IXVEVO.SR.serverInfo{
 					string[] temp  = strTmp.Split(new char[]{':'},2);
 					_objData[2].strKey  = temp[0].Trim();
 					_objData[2].strData = temp[1].Trim();
-					DebugLog.addInformationEvent("System Information","s", "WebUI Version:"+_objData[2].strData.ToString());
+					DebugLog.addInformationEvent("System Information","s", "WebUI Version:"+_objData[2].strData);
 				}
 				catch(Exception ) {DebugLog.addErrorEvent("serverInfo - Init()", "s", string.Format("Coudn't get SWNWebUI regisrty string at {0}", _strNasRegKey));}
 
@@ -213,7 +212,7 @@ namespace IXVEVO.SR.serverInfo{
 						string[] temp  = strTmp.Split(new char[]{':'},2);
 						// A value without a colon throws here, and the row becomes "NA".
 						_objData[3].strData = temp[1].Trim();
-						DebugLog.addInformationEvent("System Information","s", "Service Release Version:"+_objData[3].strData.ToString());
+						DebugLog.addInformationEvent("System Information","s", "Service Release Version:"+_objData[3].strData);
 					}
 					catch(Exception ) 
 					{
@@ -224,7 +223,7 @@ namespace IXVEVO.SR.serverInfo{
 					try
 					{
 						_objData[4].strData = "v" + Library.regRead("Current_Release", Library._strSfuRegSubKey);
-						DebugLog.addInformationEvent("System Information","s", "NFS Version:"+_objData[4].strData.ToString());
+						DebugLog.addInformationEvent("System Information","s", "NFS Version:"+_objData[4].strData);
 					}
 					catch(Exception ) {DebugLog.addErrorEvent("serverInfo - Init()", "s", string.Format("Coudn't get Current_Release regisrty string at {0}", Library._strSfuRegSubKey));}
 				
@@ -381,7 +380,7 @@ namespace IXVEVO.SR.serverInfo{
 				_objData[0].strKey =  string.Format("{0}", Library.regRead("Base", _strNasRegKey ));
 				_objData[0].strData  = "";
 				DebugLog.addInformationEvent("","s","=================================SR6.2 Log Information====================================" );
-				DebugLog.addInformationEvent("System Information","s",_objData[0].strKey.ToString());
+				DebugLog.addInformationEvent("System Information","s",_objData[0].strKey);
 
 			}
 			catch(Exception){
@@ -411,7 +410,7 @@ namespace IXVEVO.SR.serverInfo{
 
 				
      			
-				string strTPS =  Library.regRead("NAS", _strNasRegKey ).ToString();
+				string strTPS =  Library.regRead("NAS", _strNasRegKey );
 				// Any NAS value other than the exact R2 product name is treated as five or more
 				// space-separated words.
 				if(strTPS != "Windows Storage Server 2003 R2")
@@ -435,7 +434,7 @@ namespace IXVEVO.SR.serverInfo{
 						strOSType = "Enterprise Edition";
 					}
 					_objData[1].strKey =  strVer + " (" + strCSDVersion + "); " + strOSType;
-					DebugLog.addInformationEvent("System Information", "s", _objData[1].strKey.ToString());
+					DebugLog.addInformationEvent("System Information", "s", _objData[1].strKey);
 				}
 				else
 				{
@@ -453,7 +452,7 @@ namespace IXVEVO.SR.serverInfo{
 						strOSType = "Enterprise Edition";
 					}
 					_objData[1].strKey = strTPS + " (" + strCSDVersion + "); " + strOSType;
-					DebugLog.addInformationEvent("System Information", "s", _objData[1].strKey.ToString());
+					DebugLog.addInformationEvent("System Information", "s", _objData[1].strKey);
 				}
 							
 			}
@@ -471,7 +470,7 @@ namespace IXVEVO.SR.serverInfo{
 						string[] MMCVersion  = strTmp.Split(new char[]{','},4);
 						string[] temp = MMCVersion[2].Split(new char[]{'='});
 						_objData[2].strData = "v" + temp[1];
-						DebugLog.addInformationEvent("System Information:","s", "NAS MMC Version:"+_objData[2].strData.ToString());
+						DebugLog.addInformationEvent("System Information:","s", "NAS MMC Version:"+_objData[2].strData);
 					}
 					catch(Exception ) {DebugLog.addErrorEvent("serverInfo - Init()", "s", string.Format("Coudn't get NAS MMC regisrty string at {0}", _strNasRegKey));}
 
@@ -481,7 +480,7 @@ namespace IXVEVO.SR.serverInfo{
 							string strTmp  = Library.regRead("SR", _strNasRegKey);
 							string[] temp  = strTmp.Split(new char[]{':'},2);
 							_objData[3].strData = temp[1].Trim();
-							DebugLog.addInformationEvent("System Information:","s","Service Release Version:"+_objData[3].strData.ToString());
+							DebugLog.addInformationEvent("System Information:","s","Service Release Version:"+_objData[3].strData);
 						}
 						catch(Exception )
 						{
@@ -607,8 +606,7 @@ namespace IXVEVO.SR.serverInfo{
 
 		public static string UpdaterVersion()
 		{
-			string strAssemblyName = Assembly.GetExecutingAssembly().GetName().Version.ToString(); 
-			return strAssemblyName;
+			return Assembly.GetExecutingAssembly().GetName().Version.ToString();
 		}
 
 		/// <summary>
