@@ -10,7 +10,7 @@ using Xunit;
 
 namespace IXVEVOSR.Tests
 {
-    /// <summary>The manifest routines (003) on the release media stubs/sr and on edited copies of it.</summary>
+    /// <summary>The manifest routines on the release media stubs/sr and on edited copies of it.</summary>
     public class ManifestTests
     {
         private const string Platform = "IXVEVO NAS 200";

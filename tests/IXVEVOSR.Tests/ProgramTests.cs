@@ -61,7 +61,7 @@ namespace IXVEVOSR.Tests
         }
 
         [Fact]
-        public void J1_NasServerOpensTheStartUpWindowWithTheServerRowsAndExitEndsIt()
+        public void NasServerOpensTheStartUpWindowWithTheServerRowsAndExitEndsIt()
         {
             using (Program program = new Program("/srpath", Host.ShareMedia))
             {
@@ -77,7 +77,7 @@ namespace IXVEVOSR.Tests
         }
 
         [Fact]
-        public void J1_NotANasServerShowsTheErrorDialogAndQuitEndsTheProgram()
+        public void NotANasServerShowsTheErrorDialogAndQuitEndsTheProgram()
         {
             Host.Rom(Host.RomWith("NAS=0"));
             using (Program program = new Program())
@@ -90,7 +90,7 @@ namespace IXVEVOSR.Tests
         }
 
         [Fact]
-        public void J1_UnreadableRomIsLoggedAndTheProgramEnds()
+        public void UnreadableRomIsLoggedAndTheProgramEnds()
         {
             Host.Rom(Path.Combine(Host.Work, "no.rom"));
             using (Program program = new Program())
@@ -101,7 +101,7 @@ namespace IXVEVOSR.Tests
         }
 
         [Fact]
-        public void J3_BrowseFillsTheLocationBoxFromTheFolderDialog()
+        public void BrowseFillsTheLocationBoxFromTheFolderDialog()
         {
             using (Program program = new Program())
             {
@@ -118,7 +118,7 @@ namespace IXVEVOSR.Tests
         }
 
         [Fact]
-        public void J4_BadLocationsShowTheErrorAndGoBackToTheStartUpWindow()
+        public void BadLocationsShowTheErrorAndGoBackToTheStartUpWindow()
         {
             using (Program program = new Program())
             {
@@ -137,7 +137,7 @@ namespace IXVEVOSR.Tests
         }
 
         [Fact]
-        public void J6_ShareIsStagedCheckedAndInstalledThenTheStagingIsRemoved()
+        public void ShareIsStagedCheckedAndInstalledThenTheStagingIsRemoved()
         {
             using (Program program = new Program("/srpath", Host.ShareMedia, "/log"))
             {
@@ -155,7 +155,7 @@ namespace IXVEVOSR.Tests
         }
 
         [Fact]
-        public void J8_TheProgramEndsWhenSetupEnds()
+        public void TheProgramEndsWhenSetupEnds()
         {
             string media = Host.MediaCopy(m => m);
             File.WriteAllText(Path.Combine(media, "IXVEVO", "ServiceRelease", "setup.exe"), "#!/bin/sh\nsleep 15\nprintf '%s\\n' \"setup.exe $*\" >> \"$IXVEVO_HOST_LOG\"\n");
@@ -169,7 +169,7 @@ namespace IXVEVOSR.Tests
         }
 
         [Fact]
-        public void J8_NoNewUpdatesStopsTheTasksAndOkEndsTheProgram()
+        public void NoNewUpdatesStopsTheTasksAndOkEndsTheProgram()
         {
             string media = Host.MediaCopy(Host.AllInstalled);
             using (Program program = new Program("/srpath", Host.Share(media)))
@@ -201,7 +201,7 @@ namespace IXVEVOSR.Tests
         }
 
         [Fact]
-        public void J7_SelfUpdateCancelGoesOnRomCheckInstallsSilentlyServicePackQuitEnds()
+        public void SelfUpdateCancelGoesOnRomCheckInstallsSilentlyServicePackQuitEnds()
         {
             WithoutPrerequisites(() =>
             {
@@ -218,7 +218,7 @@ namespace IXVEVOSR.Tests
         }
 
         [Fact]
-        public void J7_SelfUpdateContinueRunsTheUpdaterAndEnds()
+        public void SelfUpdateContinueRunsTheUpdaterAndEnds()
         {
             WithoutPrerequisites(() =>
             {
@@ -233,7 +233,7 @@ namespace IXVEVOSR.Tests
         }
 
         [Fact]
-        public void J7_ServicePackContinueRunsItAndChecksAgainWhenItExits()
+        public void ServicePackContinueRunsItAndChecksAgainWhenItExits()
         {
             WithoutPrerequisites(() =>
             {

@@ -5,13 +5,13 @@ using Xunit;
 
 namespace IXVEVOSR.Tests
 {
-    /// <summary>The server rows of the start-up window (J2), from the registry and WMI.</summary>
+    /// <summary>The server rows of the start-up window, from the registry and WMI.</summary>
     public class ServerInfoTests
     {
         public ServerInfoTests() { Host.Ensure(); Host.Rom(Host.NasRom); }
 
         [Fact]
-        public void J2_R1ServerRows()
+        public void R1ServerRows()
         {
             nasServer.Init();
             Assert.Equal("IXVEVO Storage Server 200 Build 3.2.1", nasServer._objData[0].strKey);
@@ -28,7 +28,7 @@ namespace IXVEVOSR.Tests
         }
 
         [Fact]
-        public void J2_R2ServerRows()
+        public void R2ServerRows()
         {
             RegistrySeed.Seed("R2", true);
             try

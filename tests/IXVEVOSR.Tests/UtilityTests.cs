@@ -12,7 +12,7 @@ using Xunit;
 
 namespace IXVEVOSR.Tests
 {
-    /// <summary>The utility library (001): the calls the program makes and those it leaves to others (J10, J11, J12).</summary>
+    /// <summary>The utility library: the calls the program makes and those it leaves to others.</summary>
     public class UtilityTests
     {
         public UtilityTests() { Host.Ensure(); Host.Rom(Host.NasRom); }
@@ -175,7 +175,7 @@ namespace IXVEVOSR.Tests
         }
 
         [Fact]
-        public void J10_DebugLogAppendsALineAndAnswersMinusOneWhenItCannotWrite()
+        public void DebugLogAppendsALineAndAnswersMinusOneWhenItCannotWrite()
         {
             Host.ClearLogs();
             Assert.Equal(1, DebugLog.addWarningEvent("module", "s", "data"));
@@ -187,7 +187,7 @@ namespace IXVEVOSR.Tests
         }
 
         [Fact]
-        public void J11_OtherCulturesLookTheTextUpAndFallBackToEnglish()
+        public void OtherCulturesLookTheTextUpAndFallBackToEnglish()
         {
             CultureInfo culture = Thread.CurrentThread.CurrentCulture;
             try
@@ -211,7 +211,7 @@ namespace IXVEVOSR.Tests
         }
 
         [Fact]
-        public void J12_RestartIsRequestedFromWindows()
+        public void RestartIsRequestedFromWindows()
         {
             Host.ClearLogs();
             Assert.True(ExitWindows.DoExitWin(ExitWindows.EUFlags.EWX_REBOOT | ExitWindows.EUFlags.EWX_FORCE,
@@ -220,7 +220,7 @@ namespace IXVEVOSR.Tests
         }
 
         [Fact]
-        public void J12_FolderIsMarkedForDeletionAfterRestartContentsFirst()
+        public void FolderIsMarkedForDeletionAfterRestartContentsFirst()
         {
             string folder = Path.Combine(Host.Work, "marked");
             Directory.CreateDirectory(Path.Combine(folder, "sub"));
@@ -234,7 +234,7 @@ namespace IXVEVOSR.Tests
         }
 
         [Fact]
-        public void J12_ShareIsConnectedAndDisconnected()
+        public void ShareIsConnectedAndDisconnected()
         {
             string share = Host.Share(Host.Work);
             Assert.True(NetworkConnection.NetAddConnection(null, share, null, null, NetworkConnection.EdwFlags.CONNECT_REFCOUNT));
@@ -246,7 +246,7 @@ namespace IXVEVOSR.Tests
         }
 
         [Fact]
-        public void J12_UpdaterVersionIsTheServerInfoAssemblysVersion()
+        public void UpdaterVersionIsTheServerInfoAssemblysVersion()
         {
             Assert.Equal(typeof(nasServer).Assembly.GetName().Version.ToString(), nasServer.UpdaterVersion());
         }

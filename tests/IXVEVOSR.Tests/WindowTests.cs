@@ -74,7 +74,7 @@ namespace IXVEVOSR.Tests
         }
 
         [Fact]
-        public void J5_LocalMediaTasksRunSetupWithTheDvdRoot()
+        public void LocalMediaTasksRunSetupWithTheDvdRoot()
         {
             string media = Host.MediaCopy(m => m);
             File.WriteAllText(Path.Combine(media, "IXVEVO", "ServiceRelease", "setup.exe"), "#!/bin/sh\nprintf '%s (in %s)\\n' \"setup.exe $*\" \"$(pwd)\" >> \"$IXVEVO_HOST_LOG\"\nexec sleep 60\n");
@@ -97,7 +97,7 @@ namespace IXVEVOSR.Tests
         }
 
         [Fact]
-        public void J8_UpdateCheckThatFailsIsShownFailed()
+        public void UpdateCheckThatFailsIsShownFailed()
         {
             string root = Host.WindowsPath(Host.MediaCopy(m => m.Replace("<platform name=\"IXVEVO NAS 200\"/>", ""))) + "\\";
             UpdateApplication._blnIsRemoteLocation = false;
@@ -109,7 +109,7 @@ namespace IXVEVOSR.Tests
         }
 
         [Fact]
-        public void J9_SessionEndRemovesTheStagingFolder()
+        public void SessionEndRemovesTheStagingFolder()
         {
             string staging = Folder();
             File.WriteAllText(Path.Combine(staging, "a.msi"), "a");
