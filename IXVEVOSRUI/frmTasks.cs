@@ -23,7 +23,7 @@ namespace IXVEVO.SR.UI
 		private System.Windows.Forms.Label label8;
 		private System.Windows.Forms.Label label11;
 		private string strFailedString;
-		private string strSucessString;
+		private string strSuccessString;
 		private string strInProgress;
 		private string strPendingString;
         private string strCancelledString;
@@ -97,7 +97,7 @@ namespace IXVEVO.SR.UI
 		{
 			_strDvdRoot = strParDvdRoot;
 			strFailedString = IXVEVO.SR.Utility.localizedStrings._str_Failed;
-			strSucessString = IXVEVO.SR.Utility.localizedStrings._str_Success;
+			strSuccessString = IXVEVO.SR.Utility.localizedStrings._str_Success;
 			strInProgress = IXVEVO.SR.Utility.localizedStrings._str_InProgress;
 			strPendingString = IXVEVO.SR.Utility.localizedStrings._str_Pending;
 			_strOverallProgress= IXVEVO.SR.Utility.localizedStrings._str_Overall_Progress;
@@ -229,7 +229,7 @@ namespace IXVEVO.SR.UI
 					_labelLogs[intLogLabelIterator].Text = String.Format("{0} {1}",localizedStrings._str_task1_sucess,strPlatformName);
 					_labelLogs[intLogLabelIterator].Visible = true;
 					_panelLogIcon[intLogLabelIterator].Visible = true;
-					labelStatus1.Text = strSucessString;
+					labelStatus1.Text = strSuccessString;
 					labelStatus1.ForeColor = System.Drawing.Color.Green;
 					intLogLabelIterator++;
 
@@ -240,7 +240,7 @@ namespace IXVEVO.SR.UI
 			}
 			else
 			{
-				labelStatus1.Text = strSucessString;
+				labelStatus1.Text = strSuccessString;
 				labelStatus1.ForeColor = System.Drawing.Color.Green;
 			}
 			this.Update();
@@ -255,7 +255,7 @@ namespace IXVEVO.SR.UI
 				_iconLog[intLogLabelIterator] = _blnTask2Failed ? SystemIcons.Error : SystemIcons.Exclamation;
 				_panelLogIcon[intLogLabelIterator].Visible = true;
 				this._panelLogIcon[intLogLabelIterator].Invalidate();
-				labelStatus2.Text = _blnTask2Failed ? strFailedString : strSucessString;
+				labelStatus2.Text = _blnTask2Failed ? strFailedString : strSuccessString;
 				labelStatus2.ForeColor = _blnTask2Failed ? System.Drawing.Color.Red : System.Drawing.Color.Green;
 				intLogLabelIterator++;
 				smoothProgressbar1.Value = 100;
@@ -279,7 +279,7 @@ namespace IXVEVO.SR.UI
 				_iconLog[intLogLabelIterator] = SystemIcons.Information;
 				_labelLogs[intLogLabelIterator].Visible = true;
 				_panelLogIcon[intLogLabelIterator].Visible = true;
-				labelStatus2.Text = strSucessString;
+				labelStatus2.Text = strSuccessString;
 				labelStatus2.ForeColor = System.Drawing.Color.Green;
 				intLogLabelIterator++;
 			}
@@ -316,7 +316,7 @@ namespace IXVEVO.SR.UI
 				_iconLog[intLogLabelIterator] = SystemIcons.Information;
 				_labelLogs[intLogLabelIterator].Visible = true;
 				_panelLogIcon[intLogLabelIterator].Visible = true;
-				labelStatus3.Text = strSucessString;
+				labelStatus3.Text = strSuccessString;
 				labelStatus3.ForeColor = System.Drawing.Color.Green;
 				intLogLabelIterator++;
 			}
@@ -351,7 +351,7 @@ namespace IXVEVO.SR.UI
 				_iconLog[intLogLabelIterator] = SystemIcons.Information;
 				_labelLogs[intLogLabelIterator].Visible = true;
 				_panelLogIcon[intLogLabelIterator].Visible = true;
-				labelStatus4.Text = strSucessString;
+				labelStatus4.Text = strSuccessString;
 				labelStatus4.ForeColor = System.Drawing.Color.Green;
 				intLogLabelIterator++;
 			}

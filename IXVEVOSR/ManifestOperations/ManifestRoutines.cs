@@ -1290,7 +1290,7 @@ namespace IXVEVO.SR.ManifestOperations
 			return blnUpgradesAvailable;
 		}
 
-public static bool FileVersionCompare(string FileVersion , string FileVersionxml)
+		public static bool FileVersionCompare(string FileVersion , string FileVersionxml)
 		{
 			bool result = false ;
 			string[] strArray =FileVersion.Split('.');
